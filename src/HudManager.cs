@@ -271,9 +271,9 @@ public class HudManager : TBehaviour
     public void OnReleasePawnWithSC()
     {
         GameManager.InvokeAnalyticEvent("GamePlay", "ReleasedPawnWithSC");
-        // A balance of 1 passes this check, and the update then subtracts 2. The window closes
-        // only when the balance was positive.
-        if (Profile.SilverCowries > 0)
+        // Releasing costs 2 silver cowries, so the balance must cover that price. The window
+        // closes only when it does.
+        if (Profile.SilverCowries >= 2)
         {
             Profile.UpdateSilverCowries(-2);
             List<Pawn> unreleasedPawn = unluckyPlayer.GetUnreleasedPawns();
@@ -436,7 +436,7 @@ public class HudManager : TBehaviour
     public void OnAskToSelect()
     {
         // The hint is shown only to the local human player, never for AI or remote turns.
-        if(Game.WhosTurn.Type == PlayerType.You && !Game.WhosTurn.IsRemotePlayer)
+        if(Game.WhosTurn.Type == PlayerType.Human && !Game.WhosTurn.IsRemotePlayer)
         SelectAPawnObject.SetActive(true);
     }
     public void OnPawnSelected(Pawn pawn)

@@ -171,7 +171,7 @@ public class LobbyPage : GameUI {
         int humanPlayers = 0;
         int AIPlayers = 0;
 
-        if (GameSettings.Red.Type == PlayerType.You)
+        if (GameSettings.Red.Type == PlayerType.Human)
         {
             humanPlayers++;
         }
@@ -184,7 +184,7 @@ public class LobbyPage : GameUI {
             lanPlayers++;
         }
 
-        if (GameSettings.Blue.Type == PlayerType.You)
+        if (GameSettings.Blue.Type == PlayerType.Human)
         {
             humanPlayers++;
         }
@@ -197,7 +197,7 @@ public class LobbyPage : GameUI {
             lanPlayers++;
         }
 
-        if (GameSettings.Green.Type == PlayerType.You)
+        if (GameSettings.Green.Type == PlayerType.Human)
         {
             humanPlayers++;
         }
@@ -210,7 +210,7 @@ public class LobbyPage : GameUI {
             lanPlayers++;
         }
 
-        if (GameSettings.Yellow.Type == PlayerType.You)
+        if (GameSettings.Yellow.Type == PlayerType.Human)
         {
             humanPlayers++;
         }

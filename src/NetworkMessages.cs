@@ -11,7 +11,7 @@ public class TLANFunctions : TBehaviour
         Debug.Log("Requesting Slot!");
         var msg = new MsgRequestSlot();
         msg.NickName = LAN.NickName;
-        NetworkClient.allClients[0].Send(MsgType.RequestSlot, msg);
+        NetworkClient.allClients[0].Send(TNetworkMessageIds.RequestSlotId, msg);
     }
 
     public void OnSlotRequestMessage(NetworkMessage msg)
@@ -40,13 +40,13 @@ public class TLANFunctions : TBehaviour
                 assingSlot.IsServer = LAN.Slots[i].IsServer;
                 assingSlot.pType = LAN.Slots[i].PType.ToString();
                 assingSlot.index = i;
-                NetworkServer.SendToAll(MsgType.AssignSlot, assingSlot); 
+                NetworkServer.SendToAll(TNetworkMessageIds.AssignSlotId, assingSlot); 
             }
             else
             {
                 var unAssignSlot = new MsgUnAssignSlot();
                 unAssignSlot.index = i;
-                NetworkServer.SendToAll(MsgType.UnAssignSlot, unAssignSlot);
+                NetworkServer.SendToAll(TNetworkMessageIds.UnAssignSlotId, unAssignSlot);
             }
         }
     }
@@ -80,7 +80,7 @@ public class TLANFunctions : TBehaviour
         var msg = new MsgChangeName();
         msg.IP = TLANManager.GetLANIpAddress();
         msg.Name = name;
-        NetworkClient.allClients[0].Send(MsgType.ChangeName, msg);
+        NetworkClient.allClients[0].Send(TNetworkMessageIds.ChangeNameId, msg);
     }
 
     public void OnChangeNameRequestMessage(NetworkMessage msg)
@@ -88,7 +88,7 @@ public class TLANFunctions : TBehaviour
         Debug.Log("Recieved ChangeName Request on server and Broadcasting change name to all clients!");
         var message = msg.ReadMessage<MsgChangeName>();
         LAN.GetSlot(message.IP).NickName = message.Name;
-        NetworkServer.SendToAll(MsgType.ChangeName, message);
+        NetworkServer.SendToAll(TNetworkMessageIds.ChangeNameId, message);
     }
 
     public void OnChangeNameMessage(NetworkMessage msg)
@@ -107,11 +107,11 @@ public class TLANFunctions : TBehaviour
             UnityEngine.SceneManagement.SceneManager.LoadScene("GameRoom");
             LAN.IsGameStarted = true;
         }
-        NetworkServer.SendToAll(MsgType.StartGame, new MsgStartGame());
+        NetworkServer.SendToAll(TNetworkMessageIds.StartGameId, new MsgStartGame());
     }
     public void TargetSendStartGame(NetworkConnection connection)
     {
-        NetworkServer.SendToClient(connection.connectionId, MsgType.StartGame, new MsgStartGame());
+        NetworkServer.SendToClient(connection.connectionId, TNetworkMessageIds.StartGameId, new MsgStartGame());
     }
 
     public void OnStartGameMessage(NetworkMessage msg)
@@ -128,15 +128,15 @@ public class TLANFunctions : TBehaviour
     public void SendGameInfoRequest()
     {
         var msg = new MsgGameInfoRequest();
-        NetworkClient.allClients[0].Send(MsgType.GameInfoRequest, msg);
+        NetworkClient.allClients[0].Send(TNetworkMessageIds.GameInfoRequestId, msg);
     }
 
     public void OnGameInfoRequest(NetworkMessage msg)
     {
         var game = Game as LANGame;
-        NetworkServer.SendToClient(msg.conn.connectionId, MsgType.PlayerIDsInfo, new MsgPlayerIDsInfo(game.GetPlayerIDsInfo()));
-        NetworkServer.SendToClient(msg.conn.connectionId, MsgType.PawnIDsInfo, new MsgPawnIDsInfo(game.GetPawnIDsInfo()));
-        NetworkServer.SendToClient(msg.conn.connectionId, MsgType.GamePlayInfo, new MsgGamePlayInfo(game.GetSerializedGamePlayInfo()));
+        NetworkServer.SendToClient(msg.conn.connectionId, TNetworkMessageIds.PlayerIdsInfoId, new MsgPlayerIDsInfo(game.GetPlayerIDsInfo()));
+        NetworkServer.SendToClient(msg.conn.connectionId, TNetworkMessageIds.PawnIDsInfoId, new MsgPawnIDsInfo(game.GetPawnIDsInfo()));
+        NetworkServer.SendToClient(msg.conn.connectionId, TNetworkMessageIds.GamePlayInfoId, new MsgGamePlayInfo(game.GetSerializedGamePlayInfo()));
     }
 
     public void OnPlayerIDsInfoMessage(NetworkMessage msg)
@@ -190,7 +190,7 @@ public class TLANFunctions : TBehaviour
         if (conn != null)
         {
             var game = Game as LANGame;
-            NetworkServer.SendToClient(conn.connectionId, MsgType.GamePlayInfo, new MsgGamePlayInfo(game.GetSerializedGamePlayInfo()));
+            NetworkServer.SendToClient(conn.connectionId, TNetworkMessageIds.GamePlayInfoId, new MsgGamePlayInfo(game.GetSerializedGamePlayInfo()));
         }
     }
 
@@ -209,7 +209,7 @@ public class TLANFunctions : TBehaviour
     #region Throw Request
     public void SendThrowRequest()
     {
-        NetworkClient.allClients[0].Send(MsgType.Throw, new MsgThrow());
+        NetworkClient.allClients[0].Send(TNetworkMessageIds.ThrowId, new MsgThrow());
     }
 
     public void OnThrowRequestMessage(NetworkMessage msg)
@@ -219,7 +219,7 @@ public class TLANFunctions : TBehaviour
         {
             if (c.connectionId != msg.conn.connectionId)
             {
-                NetworkServer.SendToClient(c.connectionId, MsgType.Throw, new MsgThrow()); 
+                NetworkServer.SendToClient(c.connectionId, TNetworkMessageIds.ThrowId, new MsgThrow()); 
             }
         }
     }
@@ -228,7 +228,7 @@ public class TLANFunctions : TBehaviour
     #region Throw
     public void SendThrow()
     {
-        NetworkServer.SendToAll(MsgType.Throw, new MsgThrow());
+        NetworkServer.SendToAll(TNetworkMessageIds.ThrowId, new MsgThrow());
     }
 
     public void OnThrowMessage(NetworkMessage msg)
@@ -246,7 +246,7 @@ public class TLANFunctions : TBehaviour
             message.position = Game.CowryMan.Cowries[i].transform.position;
             message.rotation = Game.CowryMan.Cowries[i].transform.rotation;
             message.index = i;
-            NetworkServer.SendUnreliableToAll(MsgType.SyncCowry, message);
+            NetworkServer.SendUnreliableToAll(TNetworkMessageIds.SyncCowryId, message);
         }
     }
 
@@ -264,7 +264,7 @@ public class TLANFunctions : TBehaviour
         Debug.Log("Broadcasting Throw End!");
         var msg = new MsgThrowEnd();
         msg.result = result;
-        NetworkServer.SendToAll(MsgType.ThrowEnd, msg);
+        NetworkServer.SendToAll(TNetworkMessageIds.ThrowEndId, msg);
     }
 
     public void OnThrowEndMessage(NetworkMessage msg)
@@ -281,7 +281,7 @@ public class TLANFunctions : TBehaviour
         Debug.Log("Sending Pawn Select Request to server!");
         var msg = new MsgPawnSelected();
         msg.index = pawn.Player.Pawns.IndexOf(pawn);
-        NetworkClient.allClients[0].Send(MsgType.PawnSelected, msg);
+        NetworkClient.allClients[0].Send(TNetworkMessageIds.PawnSelectedId, msg);
     }
 
     public void OnPawnSelectRequestMessage(NetworkMessage msg)
@@ -295,7 +295,7 @@ public class TLANFunctions : TBehaviour
         {
             if (c.connectionId != msg.conn.connectionId)
             {
-                NetworkServer.SendToClient(c.connectionId, MsgType.PawnSelected, message);
+                NetworkServer.SendToClient(c.connectionId, TNetworkMessageIds.PawnSelectedId, message);
             }
         }
     }
@@ -305,7 +305,7 @@ public class TLANFunctions : TBehaviour
         Debug.Log("Broadcasting Pawn Select Request to all clients!");
         var msg = new MsgPawnSelected();
         msg.index = pawn.Player.Pawns.IndexOf(pawn);
-        NetworkServer.SendToAll(MsgType.PawnSelected, msg);
+        NetworkServer.SendToAll(TNetworkMessageIds.PawnSelectedId, msg);
     }
 
     public void OnPawnSelectedMessage(NetworkMessage msg)
@@ -321,7 +321,7 @@ public class TLANFunctions : TBehaviour
     {
         var msg = new MsgReleasePawnWithSC();
         msg.id = ID;
-        NetworkClient.allClients[0].Send(MsgType.ReleasePawnWithSC, msg);
+        NetworkClient.allClients[0].Send(TNetworkMessageIds.ReleasePawnWithSCId, msg);
     }
 
     public void OnPawnReleaseWithSCRequestMessage(NetworkMessage msg)
@@ -335,7 +335,7 @@ public class TLANFunctions : TBehaviour
         {
             if (c.connectionId != msg.conn.connectionId)
             {
-                NetworkServer.SendToClient(c.connectionId, MsgType.ReleasePawnWithSC, message);
+                NetworkServer.SendToClient(c.connectionId, TNetworkMessageIds.ReleasePawnWithSCId, message);
             }
         }
     }
@@ -344,7 +344,7 @@ public class TLANFunctions : TBehaviour
     {
         var msg = new MsgReleasePawnWithSC();
         msg.id = ID;
-        NetworkServer.SendToAll(MsgType.ReleasePawnWithSC, msg);
+        NetworkServer.SendToAll(TNetworkMessageIds.ReleasePawnWithSCId, msg);
     }
 
     public void OnReleasePawnWithSCMessage(NetworkMessage msg)
@@ -362,7 +362,7 @@ public class TLANFunctions : TBehaviour
         var msg = new MsgChatMessage();
         msg.index = index;
         msg.playerID = playerID;
-        NetworkClient.allClients[0].Send(MsgType.ChatMessage, msg);
+        NetworkClient.allClients[0].Send(TNetworkMessageIds.ChatMessageID, msg);
     }
 
     public void OnChatMessageRequest(NetworkMessage msg)
@@ -377,7 +377,7 @@ public class TLANFunctions : TBehaviour
         var msg = new MsgChatMessage();
         msg.index = index;
         msg.playerID = playerID;
-        NetworkServer.SendToAll(MsgType.ChatMessage, msg);
+        NetworkServer.SendToAll(TNetworkMessageIds.ChatMessageID, msg);
     }
 
     public void OnChatMessageRecieved(NetworkMessage msg)

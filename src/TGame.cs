@@ -451,7 +451,7 @@ public class TGame : TBehaviour
             Profile.UpdateGamesWon(1);
             Profile.UpdateAchivement(Profile.Achivements[1], 100);
 
-            if (Mode == GameMode.VsAI)
+            if (Mode == GameMode.SinglePlayer)
                 Profile.UpdateAchivement(Profile.Achivements[6],1);
             else
                 Profile.UpdateAchivement(Profile.Achivements[7], 1);

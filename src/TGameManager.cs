@@ -107,10 +107,10 @@ public class TGameManager : MonoBehaviour
         SceneManager.LoadScene("Menu");
     }
 
-    public void InvokeAnalyticEvent(string category, string action, string label, long value)
+    public void InvokeAnalyticEvent(string name, string step, string action = "", long value = 0)
     {
         if (GameAnalyticEvent != null)
-            GameAnalyticEvent(category, action, label, value);
+            GameAnalyticEvent(name, step, action, value);
     }
 
     public void LoadSavedGame()

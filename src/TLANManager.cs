@@ -1,4 +1,3 @@
-using prime31;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -553,19 +552,19 @@ public class TLANManager : TBehaviour
         client.RegisterHandler(MsgType.Connect, OnSuccessConnectedToServer);
         client.RegisterHandler(MsgType.Disconnect, OnDisconnectFromServer);
         client.RegisterHandler(MsgType.Error, OnFailedToConnectServer);
-        client.RegisterHandler(Tags.AssignSlotMessageTag, Functions.OnAssignSlotMessage);
-        client.RegisterHandler(Tags.UnAssignSlotMessageTag, Functions.OnUnAssignSlotMessage);
-        client.RegisterHandler(Tags.ChangeNameMessageTag, Functions.OnChangeNameMessage);
-        client.RegisterHandler(Tags.StartGameMessageTag, Functions.OnStartGameMessage);
-        client.RegisterHandler(Tags.PlayerIDInfoMessageTag, Functions.OnPlayerIDsInfoMessage);
-        client.RegisterHandler(Tags.PawnIDInfoMessageTag, Functions.OnPawnIDsInfoMessage);
-        client.RegisterHandler(Tags.GamePlayInfoMessageTag, Functions.OnGamePlayInfoMessage);
-        client.RegisterHandler(Tags.ThrowMessageTag, Functions.OnThrowMessage);
-        client.RegisterHandler(Tags.SyncServerCowryMessageTag, Functions.OnSyncCowryMessage);
-        client.RegisterHandler(Tags.ThrowEndMessageTag, Functions.OnThrowEndMessage);
-        client.RegisterHandler(Tags.EmptyYardPawnSelectedMessageTag, Functions.OnPawnSelectedMessage);
-        client.RegisterHandler(Tags.UsedYardPawnReleasedMessageTag, Functions.OnReleasePawnWithSCMessage);
-        client.RegisterHandler(Tags.ChatMessageTag, Functions.OnChatMessageRecieved);
+        client.RegisterHandler(TNetworkMessageIds.AssignSlotId, Functions.OnAssignSlotMessage);
+        client.RegisterHandler(TNetworkMessageIds.UnAssignSlotId, Functions.OnUnAssignSlotMessage);
+        client.RegisterHandler(TNetworkMessageIds.ChangeNameId, Functions.OnChangeNameMessage);
+        client.RegisterHandler(TNetworkMessageIds.StartGameId, Functions.OnStartGameMessage);
+        client.RegisterHandler(TNetworkMessageIds.PlayerIdsInfoId, Functions.OnPlayerIDsInfoMessage);
+        client.RegisterHandler(TNetworkMessageIds.PawnIDsInfoId, Functions.OnPawnIDsInfoMessage);
+        client.RegisterHandler(TNetworkMessageIds.GamePlayInfoId, Functions.OnGamePlayInfoMessage);
+        client.RegisterHandler(TNetworkMessageIds.ThrowId, Functions.OnThrowMessage);
+        client.RegisterHandler(TNetworkMessageIds.SyncCowryId, Functions.OnSyncCowryMessage);
+        client.RegisterHandler(TNetworkMessageIds.ThrowEndId, Functions.OnThrowEndMessage);
+        client.RegisterHandler(TNetworkMessageIds.PawnSelectedId, Functions.OnPawnSelectedMessage);
+        client.RegisterHandler(TNetworkMessageIds.ReleasePawnWithSCId, Functions.OnReleasePawnWithSCMessage);
+        client.RegisterHandler(TNetworkMessageIds.ChatMessageID, Functions.OnChatMessageRecieved);
     }
 
     void UnregisterClientHandlers(NetworkClient client)
@@ -574,45 +573,45 @@ public class TLANManager : TBehaviour
         client.UnregisterHandler(MsgType.Disconnect);
         client.UnregisterHandler(MsgType.Ready);
         client.UnregisterHandler(MsgType.Error);
-        client.UnregisterHandler(Tags.AssignSlotMessageTag);
-        client.UnregisterHandler(Tags.UnAssignSlotMessageTag);
-        client.UnregisterHandler(Tags.ChangeNameMessageTag);
-        client.UnregisterHandler(Tags.StartGameMessageTag);
-        client.UnregisterHandler(Tags.PlayerIDInfoMessageTag);
-        client.UnregisterHandler(Tags.PawnIDInfoMessageTag);
-        client.UnregisterHandler(Tags.GamePlayInfoMessageTag);
-        client.UnregisterHandler(Tags.ThrowMessageTag);
-        client.UnregisterHandler(Tags.SyncServerCowryMessageTag);
-        client.UnregisterHandler(Tags.ThrowEndMessageTag);
-        client.UnregisterHandler(Tags.EmptyYardPawnSelectedMessageTag);
-        client.UnregisterHandler(Tags.UsedYardPawnReleasedMessageTag);
-        client.UnregisterHandler(Tags.ChatMessageTag);
+        client.UnregisterHandler(TNetworkMessageIds.AssignSlotId);
+        client.UnregisterHandler(TNetworkMessageIds.UnAssignSlotId);
+        client.UnregisterHandler(TNetworkMessageIds.ChangeNameId);
+        client.UnregisterHandler(TNetworkMessageIds.StartGameId);
+        client.UnregisterHandler(TNetworkMessageIds.PlayerIdsInfoId);
+        client.UnregisterHandler(TNetworkMessageIds.PawnIDsInfoId);
+        client.UnregisterHandler(TNetworkMessageIds.GamePlayInfoId);
+        client.UnregisterHandler(TNetworkMessageIds.ThrowId);
+        client.UnregisterHandler(TNetworkMessageIds.SyncCowryId);
+        client.UnregisterHandler(TNetworkMessageIds.ThrowEndId);
+        client.UnregisterHandler(TNetworkMessageIds.PawnSelectedId);
+        client.UnregisterHandler(TNetworkMessageIds.ReleasePawnWithSCId);
+        client.UnregisterHandler(TNetworkMessageIds.ChatMessageID);
     }
 
     void RegisterServerHandlers()
     {
         NetworkServer.RegisterHandler(MsgType.Connect, OnClientConnected);
         NetworkServer.RegisterHandler(MsgType.Disconnect, OnClientDisconnected);
-        NetworkServer.RegisterHandler(Tags.SlotRequestMessageTag, Functions.OnSlotRequestMessage);
-        NetworkServer.RegisterHandler(Tags.ChangeNameMessageTag, Functions.OnChangeNameRequestMessage);
-        NetworkServer.RegisterHandler(Tags.GameInfoRequestMessageTag, Functions.OnGameInfoRequest);
-        NetworkServer.RegisterHandler(Tags.ThrowMessageTag, Functions.OnThrowRequestMessage);
-        NetworkServer.RegisterHandler(Tags.EmptyYardPawnSelectedMessageTag, Functions.OnPawnSelectRequestMessage);
-        NetworkServer.RegisterHandler(Tags.UsedYardPawnReleasedMessageTag, Functions.OnPawnReleaseWithSCRequestMessage);
-        NetworkServer.RegisterHandler(Tags.ChatMessageTag, Functions.OnChatMessageRequest);
+        NetworkServer.RegisterHandler(TNetworkMessageIds.RequestSlotId, Functions.OnSlotRequestMessage);
+        NetworkServer.RegisterHandler(TNetworkMessageIds.ChangeNameId, Functions.OnChangeNameRequestMessage);
+        NetworkServer.RegisterHandler(TNetworkMessageIds.GameInfoRequestId, Functions.OnGameInfoRequest);
+        NetworkServer.RegisterHandler(TNetworkMessageIds.ThrowId, Functions.OnThrowRequestMessage);
+        NetworkServer.RegisterHandler(TNetworkMessageIds.PawnSelectedId, Functions.OnPawnSelectRequestMessage);
+        NetworkServer.RegisterHandler(TNetworkMessageIds.ReleasePawnWithSCId, Functions.OnPawnReleaseWithSCRequestMessage);
+        NetworkServer.RegisterHandler(TNetworkMessageIds.ChatMessageID, Functions.OnChatMessageRequest);
     }
 
     void UnregisterServerHandlers()
     {
         NetworkServer.UnregisterHandler(MsgType.Connect);
         NetworkServer.UnregisterHandler(MsgType.Disconnect);
-        NetworkServer.UnregisterHandler(Tags.SlotRequestMessageTag);
-        NetworkServer.UnregisterHandler(Tags.ChangeNameMessageTag);
-        NetworkServer.UnregisterHandler(Tags.GameInfoRequestMessageTag);
-        NetworkServer.UnregisterHandler(Tags.ThrowMessageTag);
-        NetworkServer.UnregisterHandler(Tags.EmptyYardPawnSelectedMessageTag);
-        NetworkServer.UnregisterHandler(Tags.UsedYardPawnReleasedMessageTag);
-        NetworkServer.UnregisterHandler(Tags.ChatMessageTag);
+        NetworkServer.UnregisterHandler(TNetworkMessageIds.RequestSlotId);
+        NetworkServer.UnregisterHandler(TNetworkMessageIds.ChangeNameId);
+        NetworkServer.UnregisterHandler(TNetworkMessageIds.GameInfoRequestId);
+        NetworkServer.UnregisterHandler(TNetworkMessageIds.ThrowId);
+        NetworkServer.UnregisterHandler(TNetworkMessageIds.PawnSelectedId);
+        NetworkServer.UnregisterHandler(TNetworkMessageIds.ReleasePawnWithSCId);
+        NetworkServer.UnregisterHandler(TNetworkMessageIds.ChatMessageID);
     }
     #endregion
 }
