@@ -63,8 +63,8 @@ public class SinglePlayerGame : TGame {
     {
         base.LoopPoint();
         // False until the first TurnEnd, so the initial loop does not overwrite a save that is
-        // still being restored.
-        if (startSaving)
+        // still being restored. A completed game is not saved again after EndGame cleared it.
+        if (startSaving && State != GameState.Completed)
         {
             TSaveGame.SaveGame();
         }

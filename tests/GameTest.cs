@@ -19,22 +19,40 @@ public abstract class GameTest : IDisposable
     protected GameHost Host;
     protected StringWriter Log;
     protected string Data;
+    protected int Phase;
     TextWriter console;
 
-    /// <summary>Outside the fresh load: runs the calling test there and returns true. Inside: starts the game.</summary>
-    protected bool Outside([CallerMemberName] string test = null)
+    /// <summary>
+    /// Outside the fresh load: runs the calling test there, once for each start of the program that
+    /// it asks for (Phase counts them, the data folder stays), and returns true. Inside: starts the game.
+    /// </summary>
+    protected bool Outside(int starts = 1, [CallerMemberName] string test = null)
     {
         if (AssemblyLoadContext.GetLoadContext(GetType().Assembly) != AssemblyLoadContext.Default)
         {
-            Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             console = Console.Out;
             Start();
             return false;
         }
-        var context = new AssemblyLoadContext(test, true);
-        context.Resolving += (c, name) => File.Exists(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"))
-            ? c.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+        string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            for (int phase = 0; phase < starts; phase++) RunFresh(test, data, phase);
+        }
+        finally
+        {
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+        }
+        return true;
+    }
+
+    void RunFresh(string test, string data, int phase)
+    {
+        var context = new FreshLoad();
         var fresh = (IDisposable)Activator.CreateInstance(context.LoadFromAssemblyPath(GetType().Assembly.Location).GetType(GetType().FullName));
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        fresh.GetType().BaseType.GetField("Data", flags).SetValue(fresh, data);
+        fresh.GetType().BaseType.GetField("Phase", flags).SetValue(fresh, phase);
         try
         {
             fresh.GetType().GetMethod(test).Invoke(fresh, null);
@@ -47,7 +65,6 @@ public abstract class GameTest : IDisposable
         {
             fresh.Dispose();
         }
-        return true;
     }
 
     /// <summary>A start of the program on the test's data folder; the menu is open when it returns.</summary>
@@ -64,7 +81,6 @@ public abstract class GameTest : IDisposable
         if (Host == null) return;
         Host.Shutdown();
         Console.SetOut(console);
-        if (Directory.Exists(Data)) Directory.Delete(Data, true);
     }
 
     protected string Do(params string[] commands) { return string.Concat(commands.Select(Host.Do)); }
@@ -114,10 +130,35 @@ public abstract class GameTest : IDisposable
 
     protected string PathOf(Pawn pawn) { return pawn.Player.Name + "/Pawn(Clone)[" + pawn.Player.Pawns.IndexOf(pawn) + "]"; }
 
-    /// <summary>Puts a pawn on the given step of its path, as a restored game would.</summary>
-    protected static void Place(Pawn pawn, int step)
+    /// <summary>Taps the pawn and waits until its move, and any celebration, is over.</summary>
+    protected void Move(Pawn pawn)
     {
-        pawn.IsRealeased = step > 0;
-        pawn.UpdateLocation(pawn.Player.Path.Points[step].GetComponent<Zone>());
+        Do("tap " + PathOf(pawn));
+        WaitUntil(() => pawn.Player.State != PlayerState.Traveling && pawn.Player.State != PlayerState.Presentation);
+        Host.Wait(0.1f);
+    }
+
+    /// <summary>Puts a pawn on a square, as a restored game would; home pawns are completed.</summary>
+    protected static void Place(Pawn pawn, Zone zone)
+    {
+        pawn.IsRealeased = zone != pawn.Player.Path.Points[0].GetComponent<Zone>();
+        pawn.IsCompleted = zone.IsEndZone;
+        pawn.UpdateLocation(zone);
+    }
+
+    protected static Zone Square(TPlayer player, int step) { return player.Path.Points[step].GetComponent<Zone>(); }
+    protected static void Place(Pawn pawn, int step) { Place(pawn, Square(pawn.Player, step)); }
+    protected static string SavedGame { get { return TSaveGame.SavedFilePath; } }
+}
+
+/// <summary>Loads the game's, the host's and the tests' assemblies anew; the rest is shared.</summary>
+class FreshLoad : AssemblyLoadContext
+{
+    public FreshLoad() : base(true) { }
+
+    protected override Assembly Load(AssemblyName name)
+    {
+        return new[] { "Game", "Stubs", "Host", "Tests" }.Contains(name.Name)
+            ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
     }
 }
