@@ -190,9 +190,11 @@ public class TProfileData : TBehaviour
             CreateUser(userid, username);
         }
 
+        // What was kept while signed out is queued under the previous user, so it is sent before
+        // the switch.
+        SaveStoredAchivementsToServer();
         LastLoggedinUser = userid;
         PlayerPrefs.SetString("LastLoggedinUser", userid);
-        SaveStoredAchivementsToServer();
     }
 
     public void OnUserSignedOut()

@@ -104,6 +104,7 @@ public abstract class GameTest : IDisposable
     protected void StartMatch(params PlayerType[] seats)
     {
         Do("click MenuCanvas/MainPage/Play");
+        if (Screen().Contains("MenuCanvas/SavedGamePrompt")) Do("click MenuCanvas/SavedGamePrompt/New");
         string[] colors = { "Red", "Green", "Blue", "Yellow" };
         for (int i = 0; i < 4; i++)
         {
