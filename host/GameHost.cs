@@ -128,9 +128,10 @@ public class GameHost
     public static string Screen()
     {
         var s = new StringBuilder();
-        foreach (var root in Engine.AllObjects.Where(g => g.transform.parent == null).ToList())
-            Describe(root.transform, root.name, s);
-        return s.ToString();
+        var roots = Engine.AllObjects.Where(g => g.transform.parent == null).ToList();
+        foreach (var root in roots)
+            Describe(root.transform, Named(root.transform, roots.Select(r => r.transform).ToList()), s);
+        return s.AppendLine("(end of screen)").ToString();
     }
 
     static void Describe(Transform t, string path, StringBuilder s)
@@ -157,12 +158,16 @@ public class GameHost
         if (pawn != null && pawn.LocationZone != null)
             s.AppendLine("pawn " + path + ": square " + pawn.LocationZone.index + ", step " + pawn.LocationPathIndex
                 + (pawn.IsCompleted ? ", home" : "") + (pawn.Pointer.activeSelf ? ", can move" : ""));
-        var names = t.Cast<Transform>().Select(c => c.name).ToList();
-        foreach (Transform child in t)
-        {
-            int n = names.Take(child.GetSiblingIndex()).Count(x => x == child.name);
-            Describe(child, path + "/" + child.name + (names.Count(x => x == child.name) > 1 ? "[" + n + "]" : ""), s);
-        }
+        if (g.GetComponent<Rigidbody>() != null) s.AppendLine("shell " + path + ": face " + (t.up.y < 0 ? "down" : "up"));
+        var children = t.Cast<Transform>().ToList();
+        foreach (var child in children) Describe(child, path + "/" + Named(child, children), s);
+    }
+
+    /// <summary>The name, with [n] when siblings share it.</summary>
+    static string Named(Transform t, System.Collections.Generic.List<Transform> siblings)
+    {
+        var same = siblings.Where(x => x.name == t.name).ToList();
+        return same.Count > 1 ? t.name + "[" + same.IndexOf(t) + "]" : t.name;
     }
 
     /// <summary>Ends the game as a quit does: every object is destroyed and the network is closed.</summary>

@@ -71,12 +71,8 @@ namespace UnityEngine.Networking
         internal static void Dispatch(Dictionary<short, NetworkMessageDelegate> handlers, NetworkConnection conn, short id, byte[] body)
         {
             NetworkMessageDelegate handler;
-            if (!handlers.TryGetValue(id, out handler))
-            {
-                if (id != MsgType.Connect && id != MsgType.Disconnect) Debug.Log("Unknown message ID " + id + " connId:" + conn.connectionId);
-                return;
-            }
-            Engine.Run(() => handler(new NetworkMessage { msgType = id, conn = conn, reader = new NetworkReader(body) }));
+            if (handlers.TryGetValue(id, out handler))
+                Engine.Run(() => handler(new NetworkMessage { msgType = id, conn = conn, reader = new NetworkReader(body) }));
         }
     }
 
@@ -208,7 +204,7 @@ namespace UnityEngine.Networking
         {
             if (!live.Remove(conn)) return;
             conn.isConnected = false;
-            Dispatch(conn, MsgType.Disconnect, new byte[0]);
+            NetworkMessage.Dispatch(handlers, conn, MsgType.Disconnect, new byte[0]);
         }
 
         internal static void Dispatch(NetworkConnection conn, short id, byte[] body)

@@ -211,9 +211,11 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
     }
 
+    /// <summary>UNITY_RANDOM_SEED in the environment fixes the sequence, as Random.InitState does.</summary>
     public static class Random
     {
-        static System.Random random = new System.Random();
+        static System.Random random = Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED") == null
+            ? new System.Random() : new System.Random(int.Parse(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED")));
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
 
         /// <summary>The maximum is excluded; when max is below min the range runs downward, as in Unity.</summary>
