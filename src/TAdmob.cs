@@ -9,7 +9,7 @@ using GoogleMobileAds.Api;
 public class TAdmob : TBehaviour
 {
     public Action Rewarded;
-    public string RewardedVideoUnitId = "YOUR_REWARDED_VIDEO_AD_UNIT_ID";
+    private const string RewardedVideoUnitId = "YOUR_REWARDED_VIDEO_AD_UNIT_ID";
 
     private RewardBasedVideoAd rewardBasedVideo;
 

@@ -147,6 +147,13 @@ public abstract class GameTest : IDisposable
         pawn.UpdateLocation(zone);
     }
 
+    /// <summary>Three of the player's pawns are home and the last one is on the given step.</summary>
+    protected static void NearlyHome(TPlayer player, int step)
+    {
+        foreach (var pawn in player.Pawns.Take(3)) Place(pawn, 49);
+        Place(player.Pawns[3], step);
+    }
+
     protected static Zone Square(TPlayer player, int step) { return player.Path.Points[step].GetComponent<Zone>(); }
     protected static void Place(Pawn pawn, int step) { Place(pawn, Square(pawn.Player, step)); }
     protected static string SavedGame { get { return TSaveGame.SavedFilePath; } }

@@ -77,15 +77,21 @@ public sealed class Lan : IDisposable
         }, false, seconds, 0.25);
     }
 
+    /// <summary>A hosts a LAN game; B opens Join and waits until it lists A under the given name.</summary>
+    public void Search(string hostName)
+    {
+        A.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1");
+        if (hostName != "NoName") A.Rename(hostName);
+        B.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1", "click MenuCanvas/LobbyPage/Join");
+        Run(() => B.Last.Contains("ServerList/List/Template(Clone)/Name: " + hostName), true);
+    }
+
     /// <summary>The lobby on both devices: A hosts as Asha, B finds it and joins as Ravi.</summary>
     public void Lobby()
     {
-        A.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1");
-        A.Rename("Asha");
         B.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1");
         B.Rename("Ravi");
-        B.Do("click MenuCanvas/LobbyPage/Join");
-        Run(() => B.Last.Contains("ServerList/List/Template(Clone)/Name: Asha"), true);
+        Search("Asha");
         B.Do("click MenuCanvas/LobbyPage/ServerList/List/Template(Clone)");
         Run(() => A.Last.Contains("Players/Green/Name: Ravi") && B.Last.Contains("Players/Green/Name: Ravi"));
     }

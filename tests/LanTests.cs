@@ -10,10 +10,7 @@ public class LanTests
     {
         using (var lan = new Lan())
         {
-            lan.A.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1");
-            lan.A.Rename("Asha");
-            lan.B.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1", "click MenuCanvas/LobbyPage/Join");
-            lan.Run(() => lan.B.Last.Contains("ServerList/List/Template(Clone)/Name: Asha"), true);
+            lan.Search("Asha");
             Assert.Contains("Server Initialized: IP > 10.77.0.1", lan.A.Log);
             Assert.Contains("text MenuCanvas/LobbyPage/Players/Red/Name: Asha", lan.A.Last);
             Assert.Contains("button MenuCanvas/LobbyPage/Join", lan.A.Last);
@@ -25,9 +22,7 @@ public class LanTests
     {
         using (var lan = new Lan())
         {
-            lan.A.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1");
-            lan.B.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1", "click MenuCanvas/LobbyPage/Join");
-            lan.Run(() => lan.B.Last.Contains("ServerList/List/Template(Clone)"), true);
+            lan.Search("NoName");
             lan.A.Do("select MenuCanvas/LobbyPage/Mode 0");
             lan.Run(() => lan.B.Last.Contains("ServerList/Searching") && !lan.B.Last.Contains("Template(Clone)"), true);
             lan.B.Do("click MenuCanvas/LobbyPage/ServerList/Close", "select MenuCanvas/LobbyPage/Mode 0");
@@ -47,9 +42,7 @@ public class LanTests
     {
         using (var lan = new Lan())
         {
-            lan.A.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1");
-            lan.B.Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1", "click MenuCanvas/LobbyPage/Join");
-            lan.Run(() => lan.B.Last.Contains("ServerList/List/Template(Clone)/Name: NoName"), true);
+            lan.Search("NoName");
             lan.A.Rename("Asha");
             lan.Run(() => lan.B.Last.Contains("ServerList/List/Template(Clone)/Name: Asha"), true);
             lan.B.Do("click MenuCanvas/LobbyPage/ServerList/List/Template(Clone)");

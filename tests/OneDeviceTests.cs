@@ -68,8 +68,7 @@ public class OneDeviceTests : GameTest
         foreach (var color in new[] { PlayerColor.Red, PlayerColor.Green })
         {
             var player = Player(color);
-            foreach (var pawn in player.Pawns.Take(3)) Place(pawn, 49);
-            Place(player.Pawns[3], 47);
+            NearlyHome(player, 47);
             Throw(2);
             Move(player.Pawns[3]);
             Assert.True(player.Pawns[3].IsCompleted);
@@ -98,8 +97,7 @@ public class OneDeviceTests : GameTest
         if (Outside()) return;
         StartMatch(PlayerType.Human, PlayerType.Human, PlayerType.Human, PlayerType.None);
         var red = Player(PlayerColor.Red);
-        foreach (var pawn in red.Pawns.Take(3)) Place(pawn, 49);
-        Place(red.Pawns[3], 48);
+        NearlyHome(red, 48);
         Throw(1);
         Move(red.Pawns[3]);
         Assert.Contains("text HudManager/PlayerFinishedPanel/Text: Red Player finished game!", Screen());
@@ -176,8 +174,7 @@ public class OneDeviceTests : GameTest
         {
             StartMatch(PlayerType.Human, PlayerType.Human, PlayerType.None, PlayerType.None);
             var red = Player(PlayerColor.Red);
-            foreach (var pawn in red.Pawns.Take(3)) Place(pawn, 49);
-            Place(red.Pawns[3], 45);
+            NearlyHome(red, 45);
             Place(Player(PlayerColor.Green).Pawns[0], Square(red, 47));
             Throw(2);
             Move(red.Pawns[3]);

@@ -17,8 +17,7 @@ public class ServiceTests : GameTest
     {
         StartMatch(PlayerType.Human, PlayerType.Human, PlayerType.None, PlayerType.None);
         TPlayer red = Player(PlayerColor.Red), green = Player(PlayerColor.Green);
-        foreach (var pawn in red.Pawns.Take(3)) Place(pawn, 49);
-        Place(red.Pawns[3], 40);
+        NearlyHome(red, 40);
         Place(green.Pawns[3], 48);
         red.KilledPawns.AddRange(green.Pawns.Take(3));
         red.score = 1700;

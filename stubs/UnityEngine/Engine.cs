@@ -65,7 +65,7 @@ namespace UnityEngine
             {
                 Time.fixedTime += Time.fixedDeltaTime;
                 Send("FixedUpdate");
-                foreach (var body in Behaviours<Rigidbody>()) body.Simulate(Time.fixedDeltaTime);
+                foreach (var body in Live<Rigidbody>()) body.Simulate(Time.fixedDeltaTime);
             }
             Send("Update");
             Coroutine.RunReady();
@@ -93,10 +93,10 @@ namespace UnityEngine
 
         internal static IEnumerable<MonoBehaviour> Behaviours(bool enabledOnly)
         {
-            return Behaviours<MonoBehaviour>().Where(b => !enabledOnly || b.enabled);
+            return Live<MonoBehaviour>().Where(b => !enabledOnly || b.enabled);
         }
 
-        static IEnumerable<T> Behaviours<T>() where T : Component
+        static IEnumerable<T> Live<T>() where T : Component
         {
             return Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed);
         }
