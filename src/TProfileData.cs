@@ -262,7 +262,7 @@ public class TProfileData : TBehaviour
     public void UpdateSilverCowries(int num)
     {
         SilverCowries = SilverCowries + num;
-        var currCowries = PlayerPrefs.GetInt(LastLoggedinUser + "_SilverCowries", 0);
+        var currCowries = PlayerPrefs.GetInt(LastLoggedinUser + "_SilverCowries", 10);
         PlayerPrefs.SetInt(LastLoggedinUser + "_SilverCowries", currCowries + num);
 
     }

@@ -172,6 +172,7 @@ public class OneDeviceTests : GameTest
         var profile = TProfileData.Instance;
         if (Phase == 0)
         {
+            Do("click MenuCanvas/MainPage/Facebook", "click MenuCanvas/FacebookWindow/Share", "click MenuCanvas/FacebookWindow/Close");
             StartMatch(PlayerType.Human, PlayerType.Human, PlayerType.None, PlayerType.None);
             var red = Player(PlayerColor.Red);
             NearlyHome(red, 45);
@@ -182,7 +183,7 @@ public class OneDeviceTests : GameTest
             Move(red.Pawns[3]);
             Assert.Equal(GameState.Completed, Game.State);
         }
-        Assert.Equal(new[] { 50 + 200 + 100, 1, 1, 1, 10 },
+        Assert.Equal(new[] { 50 + 200 + 100, 1, 1, 1, 12 },
             new[] { profile.CareerScore, profile.CareerKills, profile.GamesPlayed, profile.GamesWon, profile.SilverCowries });
     }
 
