@@ -61,7 +61,6 @@ public sealed class Lan : IDisposable
             A.Receive();
             B.Receive();
             if (until()) return;
-            if (clock.Elapsed.TotalSeconds > seconds) { File.WriteAllText("/tmp/lanA.log", A.Log); File.WriteAllText("/tmp/lanB.log", B.Log); }
             Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out\n--- A:\n" + A.Tail() + "\n--- B:\n" + B.Tail());
             if (realTime) Thread.Sleep(100);
         }

@@ -35,15 +35,15 @@ namespace UnityEngine
         public static IEnumerable<GameObject> AllObjects { get { return Objects; } }
 
         /// <summary>Runs an action on the frame loop's thread at the start of the next frame.</summary>
-        public static void Post(Action action) { posted.Enqueue(action); }
+        internal static void Post(Action action) { posted.Enqueue(action); }
 
         internal static void Register(GameObject g) { Objects.Add(g); }
 
         internal static void LoadScene(string name) { pendingScene = name; }
 
-        public static void Log(object message) { Console.Out.WriteLine(message); }
+        internal static void Log(object message) { Console.Out.WriteLine(message); }
 
-        public static void LogException(Exception e)
+        internal static void LogException(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             Log(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
