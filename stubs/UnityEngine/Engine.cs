@@ -23,7 +23,7 @@ namespace UnityEngine
 
         internal static List<GameObject> Objects = new List<GameObject>();
         static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static List<Object> toDestroy = new List<Object>();
         static ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         static string pendingScene;
@@ -116,7 +116,7 @@ namespace UnityEngine
         /// <summary>The most derived method of that name on the class chain, private ones included.</summary>
         internal static MethodInfo FindMethod(Type type, string name, int arguments)
         {
-            string key = type.FullName + ":" + name + ":" + arguments;
+            var key = (type, name, arguments);
             MethodInfo found;
             if (methods.TryGetValue(key, out found)) return found;
             for (var t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
