@@ -52,6 +52,7 @@ public class SinglePlayerGame : TGame {
             SetPlayerIDsInfo(TSaveGame.LoadedGame.PlayerIDs);
             SetPawnIDsInfo(TSaveGame.LoadedGame.PawnIDs);
             DeserializeGamePlayInfo(TSaveGame.LoadedGame.GameData);
+            TSaveGame.LoadedGame = null;
         }
         
     }

@@ -25,7 +25,7 @@ public static class TSaveGame
 
     public const string Version = "1";
 
-    public static SaveData LoadedGame { get; private set; }
+    public static SaveData LoadedGame { get; set; }
 
     public static void SaveGame()
     {

@@ -163,6 +163,10 @@ public class OneDeviceTests : GameTest
         Assert.Equal(4, Player(PlayerColor.Red).Pawns[0].LocationPathIndex);
         Assert.Contains("pawn Red Player/Pawn(Clone)[0]: square 6, step 4", Screen());
         Assert.Equal(GameCycle.WaitForThrow, Game.Stage);
+        Do("click HudManager/Exit", "click HudManager/ExitWindow/Menu", "wait 0.5");
+        StartMatch(PlayerType.Human, PlayerType.Human, PlayerType.None, PlayerType.None);
+        Assert.All(Game.Players.SelectMany(p => p.Pawns), p => Assert.Equal(0, p.LocationPathIndex));
+        Assert.True(File.Exists(SavedGame));
     }
 
     [Fact]
@@ -194,8 +198,11 @@ public class OneDeviceTests : GameTest
         Do("click MenuCanvas/MainPage/Settings", "slide CommonCanvas/Settings/Music 0.5", "slide CommonCanvas/Settings/Sound 0.3");
         Assert.Equal(0.5f, MenuManager.Instance.Music.volume);
         Assert.Equal(0.3f, TGameManager.Instance.sfxPlayer.GetComponent<AudioSource>().volume);
-        Do("click CommonCanvas/Settings/Rate", "click CommonCanvas/Rating/Rate", "click MenuCanvas/MainPage/Interface");
-        Assert.Contains("OpenURL: market://details?id=com.eltaren.indianludo", Log.ToString());
+        Do("click CommonCanvas/Settings/Rate", "click CommonCanvas/Rating/Rate");
+        string rating = Log.ToString().Split('\n').Last(l => l.StartsWith("OpenURL: "));
+        Assert.StartsWith("OpenURL: market://details?id=", rating);
+        Assert.DoesNotContain("Interface", rating);
+        Do("click MenuCanvas/MainPage/Interface");
         Assert.Contains("OpenURL: market://details?id=com.eltaren.Interface", Log.ToString());
         Do("click MenuCanvas/MainPage/Help", "click MenuCanvas/MainPage/Credits");
         Assert.Contains("text CommonCanvas/Help/Text", Screen());
