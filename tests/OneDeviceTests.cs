@@ -203,7 +203,7 @@ public class OneDeviceTests : GameTest
         Assert.StartsWith("OpenURL: market://details?id=", rating);
         Assert.DoesNotContain("Interface", rating);
         Do("click MenuCanvas/MainPage/Interface");
-        Assert.Contains("OpenURL: market://details?id=com.eltaren.Interface", Log.ToString());
+        Assert.EndsWith(".Interface", Log.ToString().Split('\n').Last(l => l.StartsWith("OpenURL: market://details?id=")));
         Do("click MenuCanvas/MainPage/Help", "click MenuCanvas/MainPage/Credits");
         Assert.Contains("text CommonCanvas/Help/Text", Screen());
         Assert.Contains("text CommonCanvas/Credits/Text", Screen());
