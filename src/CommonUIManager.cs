@@ -31,6 +31,12 @@ public class CommonUIManager : TBehaviour
         {
             _instance = this;
         }
+        else if (_instance != this)
+        {
+            // A reloaded scene brings a second copy; the kept one stays the only one.
+            Destroy(gameObject);
+            return;
+        }
         // The sliders are set from the saved settings before any change callback can write them
         // back.
         MusicSlider.value = GameSettings.MusicVolume;

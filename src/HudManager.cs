@@ -372,8 +372,8 @@ public class HudManager : TBehaviour
     
     public void OnPawnReleseReward()
     {
-        // Null means no reward was requested from this HUD, so a reward event that arrives anyway
-        // does nothing.
+        // Null means no reward was requested from this HUD, or it was already granted, so a reward
+        // event that arrives anyway does nothing.
         if(rewardPlayer != null)
         {
             List<Pawn> unreleasedPawn = rewardPlayer.GetUnreleasedPawns();
@@ -392,6 +392,7 @@ public class HudManager : TBehaviour
                     }
                 }
             }
+            rewardPlayer = null;
         }
     }
 

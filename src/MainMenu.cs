@@ -118,20 +118,19 @@ public class MainMenu : TBehaviour
             }
             
             Panels[currentPage].gameObject.SetActive(false);
-            // The panel shown is picked by the stack depth, not by the index stored in history.
-            // For example, after 0 -> 1 -> 2 the history is [0, 1], so Back shows Panels[1]. This
-            // matches only while panel indices follow the depth of navigation.
-            Panels[history.Count - 1].gameObject.SetActive(true);
-            if (Panels[history.Count - 1].GetComponent<Animation>() != null)
+            // The panel shown is the index stored last in history. For example, after 0 -> 1 -> 3
+            // the history is [0, 1], so Back shows Panels[1].
+            Panels[history[history.Count - 1]].gameObject.SetActive(true);
+            if (Panels[history[history.Count - 1]].GetComponent<Animation>() != null)
             {
-                Panels[history.Count - 1].GetComponent<Animation>()[Panels[history.Count - 1].name].speed = 1;
-                Panels[history.Count - 1].GetComponent<Animation>()[Panels[history.Count - 1].name].time = 0;
-                Panels[history.Count - 1].GetComponent<Animation>().Play();
-                yield return new WaitForSeconds(Panels[history.Count - 1].GetComponent<Animation>()[Panels[history.Count - 1].name].length);
+                Panels[history[history.Count - 1]].GetComponent<Animation>()[Panels[history[history.Count - 1]].name].speed = 1;
+                Panels[history[history.Count - 1]].GetComponent<Animation>()[Panels[history[history.Count - 1]].name].time = 0;
+                Panels[history[history.Count - 1]].GetComponent<Animation>().Play();
+                yield return new WaitForSeconds(Panels[history[history.Count - 1]].GetComponent<Animation>()[Panels[history[history.Count - 1]].name].length);
             }
-            // currentPage is set from the depth before the pop, so it always matches the panel
+            // currentPage is set from history before the pop, so it always matches the panel
             // just shown.
-            currentPage = history.Count - 1;
+            currentPage = history[history.Count - 1];
             history.RemoveAt(history.Count - 1);
         }
         if (currentPage == 0)

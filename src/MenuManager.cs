@@ -82,9 +82,9 @@ public class MenuManager : TBehaviour
     {
         if (pagesIndexer.ContainsKey(pageName))
         {
-            // The current page is hidden even when the same page is requested again; the second
-            // check then leaves it hidden.
-            if (currentPage != null)
+            // The current page is hidden only when another page is requested, so asking again for
+            // the page on screen leaves it shown.
+            if (currentPage != null && currentPage != pagesIndexer[pageName])
             {
                 currentPage.Hide(true);
             }

@@ -87,7 +87,9 @@ public class TLANFunctions : TBehaviour
     {
         Debug.Log("Recieved ChangeName Request on server and Broadcasting change name to all clients!");
         var message = msg.ReadMessage<MsgChangeName>();
-        LAN.GetSlot(message.IP).NickName = message.Name;
+        var slot = LAN.GetSlot(message.IP);
+        if (slot != null)
+            slot.NickName = message.Name;
         NetworkServer.SendToAll(TNetworkMessageIds.ChangeNameId, message);
     }
 
@@ -95,7 +97,9 @@ public class TLANFunctions : TBehaviour
     {
         Debug.Log("Recieved Change Name on this client!");
         var message = msg.ReadMessage<MsgChangeName>();
-        LAN.GetSlot(message.IP).NickName = message.Name;
+        var slot = LAN.GetSlot(message.IP);
+        if (slot != null)
+            slot.NickName = message.Name;
     }
     #endregion
 
@@ -217,7 +221,7 @@ public class TLANFunctions : TBehaviour
         Game.Throw();
         foreach (var c in NetworkServer.connections)
         {
-            if (c.connectionId != msg.conn.connectionId)
+            if (c != null && c.connectionId != msg.conn.connectionId)
             {
                 NetworkServer.SendToClient(c.connectionId, TNetworkMessageIds.ThrowId, new MsgThrow()); 
             }
@@ -293,7 +297,7 @@ public class TLANFunctions : TBehaviour
 
         foreach (var c in NetworkServer.connections)
         {
-            if (c.connectionId != msg.conn.connectionId)
+            if (c != null && c.connectionId != msg.conn.connectionId)
             {
                 NetworkServer.SendToClient(c.connectionId, TNetworkMessageIds.PawnSelectedId, message);
             }
@@ -333,7 +337,7 @@ public class TLANFunctions : TBehaviour
 
         foreach (var c in NetworkServer.connections)
         {
-            if (c.connectionId != msg.conn.connectionId)
+            if (c != null && c.connectionId != msg.conn.connectionId)
             {
                 NetworkServer.SendToClient(c.connectionId, TNetworkMessageIds.ReleasePawnWithSCId, message);
             }

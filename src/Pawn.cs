@@ -58,11 +58,12 @@ public class Pawn : TBehaviour
 
 
     /// <summary>
-    /// Overwrites an existing entry for that id, but the old id stays mapped to this pawn, so
-    /// loading remapped ids can leave stale keys.
+    /// Overwrites an existing entry for that id, and drops the old id when it still maps to this
+    /// pawn.
     /// </summary>
     public void ChangeID(int id)
     {
+        if (GetByID(ID) == this) __Collection.Remove(ID);
         ID = id;
         if (__Collection.ContainsKey(id))
         {
@@ -77,19 +78,18 @@ public class Pawn : TBehaviour
 
     void Awake()
     {
+        // Ids that ChangeID has already given out are skipped, so Add always finds a free key.
+        while (__Collection.ContainsKey(NextID)) NextID++;
         ID = NextID;
         NextID++;
 
-        // Add throws if the id is already taken, for example after ChangeID assigned a value
-        // NextID later reaches.
         __Collection.Add(ID, this);
         
     }
 
     void OnDestroy()
     {
-        // Removes by the current ID, so an old id left mapped by ChangeID keeps pointing to a
-        // destroyed pawn.
+        // Removes by the current ID; ChangeID has already dropped any old one.
         __Collection.Remove(ID);
     }
 

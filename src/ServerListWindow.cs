@@ -114,6 +114,14 @@ public class ServerListWindow : GameUI
 
 		}
 
+		if(servers.Count > 0)
+
+		{
+
+			SearchDisplay.SetActive(false);
+
+		}
+
 	}
 
 

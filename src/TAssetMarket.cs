@@ -32,9 +32,14 @@ public class TAssetMarket : MonoBehaviour
 		{
 			_instance = this;
 		}
+		else if (_instance != this)
+		{
+			// Only the instance persists across scene loads; a copy that a reloaded scene brings
+			// is destroyed.
+			Destroy(this.gameObject);
+			return;
+		}
 
-		// Every instance persists across scene loads, including any that did not take the Instance
-		// slot.
 		DontDestroyOnLoad(this.gameObject);
 	}
 

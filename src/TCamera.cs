@@ -61,23 +61,25 @@ public partial class TCamera : MonoBehaviour {
             // position blends, e.g. blend 0.25 puts the position a quarter of the way toward
             // follow.
             float blend = Mathf.Clamp(this.blend, 0, 1);
+            Location user = UserMode(Target.position, UserDistance);
             if (blend <= 0)
             {
-                DesiredRotation = UserMode(Target.position, UserDistance).Rot;
+                DesiredRotation = user.Rot;
             }
             else
             {
                 DesiredRotation = FollowMode().Rot;
             }
 
-            DesiredPostion = (UserMode(Target.position, UserDistance).Pos * (1 - blend) + FollowMode().Pos * blend);
+            DesiredPostion = (user.Pos * (1 - blend) + FollowMode().Pos * blend);
             SetCameraLocation(true, DesiredPostion, DesiredRotation, 6, 6);
         }
 
         //for user mode
         if (CamMode == CameraMode.UserMode)
         {
-            SetCameraLocation(true, UserMode(Target.position, UserDistance).Pos, UserMode(Target.position, UserDistance).Rot, 2, 2);
+            Location user = UserMode(Target.position, UserDistance);
+            SetCameraLocation(true, user.Pos, user.Rot, 2, 2);
         }
 
         if (CamMode == CameraMode.FollowMode)

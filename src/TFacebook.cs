@@ -93,7 +93,8 @@ public class TFacebook : TBehaviour
 			{
 				AccessToken accessToken = AccessToken.CurrentAccessToken;
 
-				if(result.Error == null)
+				// A cancelled login has no error and no access token.
+				if(result.Error == null && accessToken != null)
 				{
 					Analytics.LogSocial("Facebook", "SignIn", string.Empty);
 
@@ -153,7 +154,7 @@ public class TFacebook : TBehaviour
                     if (result.Error == null)
                     {
                         // Convert the result string to a dictionary object
-                        var dict = Json.Deserialize(result.ToString()) as Dictionary<string, object>;
+                        var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
                         if (dict != null && dict.ContainsKey("id"))
                         {
                             Analytics.LogSocial("Facebook", "InvitePeople", string.Empty);
@@ -192,7 +193,7 @@ public class TFacebook : TBehaviour
                     {
 						Debug.Log (result.ToString ());
                         // Convert the result string to a dictionary object
-                        var dict = Json.Deserialize(result.ToString()) as Dictionary<string, object>;
+                        var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
                         // As with invites, two silver cowries are granted only when the result
                         // contains an "id" key.
                         if (dict != null && dict.ContainsKey("id"))

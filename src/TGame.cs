@@ -736,6 +736,18 @@ public class TGame : TBehaviour
         {
             StartCoroutine("HoldStartGame");
         }
+
+        // Restored finishers are taken out of PlayingPlayers before the turn is passed on, since
+        // PlayerFinished is not run again for them.
+        foreach (var tp in Players)
+        {
+            if (tp.IsFineshed && PlayingPlayers.Contains(tp))
+            {
+                PlayingPlayers.Remove(tp);
+                HudMan.EndGameButton.SetActive(true);
+                CanEnd = true;
+            }
+        }
         if (Stage == GameCycle.DataUpdate)
         {
             LoopPoint();
@@ -746,18 +758,6 @@ public class TGame : TBehaviour
         }else if (Stage == GameCycle.WaitForSelection)
         {
             AskToSelect();
-        }
-
-        // Restored finishers are taken out of PlayingPlayers here, since PlayerFinished is not run
-        // again for them.
-        foreach (var tp in Players)
-        {
-            if (tp.IsFineshed && PlayingPlayers.Contains(tp))
-            {
-                PlayingPlayers.Remove(tp);
-                HudMan.EndGameButton.SetActive(true);
-                CanEnd = true;
-            }
         }
     }
 }

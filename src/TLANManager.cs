@@ -77,8 +77,8 @@ public class TLANManager : TBehaviour
     }
 
     /// <summary>
-    /// Only the first instance registers for scene loads, but every instance is kept across scenes
-    /// by DontDestroyOnLoad.
+    /// Only the first instance registers for scene loads and is kept across scenes; a copy that a
+    /// reloaded scene brings is destroyed.
     /// </summary>
     void Awake()
     {
@@ -86,6 +86,11 @@ public class TLANManager : TBehaviour
         {
             _instance = this;
             SceneManager.sceneLoaded += OnSceneLoaded;
+        }
+        else if (_instance != this)
+        {
+            Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(gameObject);
@@ -197,8 +202,8 @@ public class TLANManager : TBehaviour
     }
 
     /// <summary>
-    /// Any exception, including a missing own seat, is only logged. Steps that already ran stay
-    /// done, so the name may be saved locally but never sent.
+    /// Without an own seat the name is still announced and sent. Any exception is only logged;
+    /// steps that already ran stay done, so the name may be saved locally but never sent.
     /// </summary>
     public void ChangeName(string name)
     {
@@ -207,7 +212,8 @@ public class TLANManager : TBehaviour
             NickName = name;
             PlayerPrefs.SetString("LastLANName", name);
             LANSlot slot = GetSlot(GetLANIpAddress());
-            slot.NickName = name;
+            if (slot != null)
+                slot.NickName = name;
             discovery.broadcastData = name;
             // Discovery is restarted so the broadcast payload carries the new name. Changing
             // broadcastData alone is not enough.
@@ -269,13 +275,19 @@ public class TLANManager : TBehaviour
     }
 
     /// <summary>
-    /// Disconnect runs before the connect, but the client is taken from allClients[0]. This needs a
-    /// client that Disconnect leaves in that list.
+    /// Disconnect runs before the connect, and the client is taken from allClients[0]. When
+    /// Disconnect has shut down an active client, a new one takes its place. During a game the
+    /// seats, which hold the players, are kept for the reconnect or for going on with the computer.
     /// </summary>
     public void ConnectToRemoteServer(string ip, int port)
     {
         ServerIP = ip;
+        var slots = new List<LANSlot>(Slots);
         Disconnect();
+        if (IsGameStarted)
+            Slots = slots;
+        if (NetworkClient.allClients.Count == 0)
+            new NetworkClient();
         NetworkClient client = NetworkClient.allClients[0];
         RegisterClientHandlers(client);
         client.Connect(ip, port);
@@ -365,12 +377,15 @@ public class TLANManager : TBehaviour
     }
 
     /// <summary>
-    /// Throws if the connection id was never recorded, or if no seat matches the IP.
+    /// Throws if the connection id was never recorded. A connection that got no seat leaves nothing
+    /// to hand on.
     /// </summary>
     void OnClientDisconnected(NetworkMessage msg)
     {
         string ip = connectedIPs[msg.conn.connectionId];
         LANSlot slot = GetSlot(ip);
+        if (slot == null)
+            return;
 
         TToast.Instance.Show(slot.NickName + " has Disconnected!");
 

@@ -112,18 +112,20 @@ public class TPlayer : TBehaviour
 
     private void Awake()
     {
+        // IDs that ChangeID has already given out are skipped, so Add always finds a free key.
+        while (__Collection.ContainsKey(NextID)) NextID += 1;
         ID = NextID;
         NextID += 1;
-        // Add throws if the key exists, which can happen once ChangeID has taken an ID that NextID
-        // later reaches.
         __Collection.Add(ID, this);
     }
 
     /// <summary>
-    /// The old ID entry is left in the registry, so the same player may be listed under two keys.
+    /// The old ID entry is dropped when it still maps to this player, so a player is listed under
+    /// one key.
     /// </summary>
     public void ChangeID(int id)
     {
+        if (GetByID(ID) == this) __Collection.Remove(ID);
         ID = id;
         if (__Collection.ContainsKey(id))
             __Collection[id] = this;

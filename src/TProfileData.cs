@@ -41,9 +41,13 @@ public class TProfileData : TBehaviour
         {
             _instance = this;
         }
+        else if (_instance != this)
+        {
+            // Kept across scene loads; a second copy that a reloaded scene brings is destroyed.
+            Destroy(gameObject);
+            return;
+        }
 
-        // Kept across scene loads; a second copy is not destroyed, it simply never becomes the
-        // instance.
         DontDestroyOnLoad(gameObject);
     }
 
@@ -195,6 +199,7 @@ public class TProfileData : TBehaviour
         SaveStoredAchivementsToServer();
         LastLoggedinUser = userid;
         PlayerPrefs.SetString("LastLoggedinUser", userid);
+        LoadLocalData(LastLoggedinUser);
     }
 
     public void OnUserSignedOut()

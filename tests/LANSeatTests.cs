@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine.Networking;
 using Xunit;
 
@@ -10,6 +12,7 @@ public class LANSeatTests : GameTest
     public void A_seat_goes_to_the_first_free_place_until_the_table_is_full()
     {
         if (Outside()) return;
+        Do("click MenuCanvas/MainPage/Play", "select MenuCanvas/LobbyPage/Mode 1");
         var lan = TLANManager.Instance;
         lan.Slots[0] = new LANSlot("10.77.0.1", "Host", true, PlayerType.Human);
         lan.Slots[2] = new LANSlot("10.77.0.3", "Bot", false, PlayerType.AI);
@@ -20,6 +23,14 @@ public class LANSeatTests : GameTest
         Assert.Equal("Meera", lan.Slots[3].NickName);
         Assert.Equal(4, lan.NumOfPlayerSlots);
         Assert.False(lan.AssignSlot(From("10.77.0.5"), "Late"));
+        using (var late = new TcpClient(new IPEndPoint(IPAddress.Parse("127.0.0.5"), 0)))
+        {
+            late.Connect(IPAddress.Loopback, 25000);
+            WaitUntil(() => NetworkServer.connections.Count(c => c != null) == 2);
+        }
+        WaitUntil(() => NetworkServer.connections.Count(c => c != null) == 1);
+        Assert.Equal(4, lan.NumOfPlayerSlots);
+        Assert.DoesNotContain("Exception", Log.ToString());
     }
 
     [Fact]
@@ -99,5 +110,9 @@ public class LANSeatTests : GameTest
         Assert.Equal(new[] { 0, 10, 0, 0, 0, 0, 5, 0 }, all.Select(p => p.LocationPathIndex));
         Assert.Equal(150, red.score);
         Assert.Equal(red, Game.WhosTurn);
+        red.Pawns[0].ChangeID(Pawn.NextID);
+        var spare = UnityEngine.Object.Instantiate(TAssetMarket.Instance.PawnModels[0]).GetComponent<Pawn>();
+        Assert.Same(spare, Pawn.GetByID(spare.ID));
+        Assert.Same(red.Pawns[0], Pawn.GetByID(red.Pawns[0].ID));
     }
 }

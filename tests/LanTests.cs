@@ -111,6 +111,8 @@ public class LanTests
             lan.B.Do("click MenuCanvas/LobbyPage/ServerList/List/Template(Clone)");
             lan.Run(() => lan.A.Last.Contains("image HudManager/PlayerHUDs/Green/Picture: Human") && lan.B.Last.Contains("PlayerHUDs/Red/Name: Asha"));
             Assert.Contains("text HudManager/PlayerHUDs/Green/Name: Ravi", lan.A.Last);
+            lan.Play(() => lan.A.Log.Contains("Pawn Select Request recieved from client!"));
+            Assert.DoesNotContain("Exception", lan.A.Log);
         }
     }
 
@@ -123,6 +125,9 @@ public class LanTests
             lan.A.Quit();
             lan.Run(() => lan.B.Last.Contains("button HudManager/ServerDisconnectedWindow/Reconnect"));
             Assert.Contains("button HudManager/ServerDisconnectedWindow/ContinueWithAI", lan.B.Last);
+            lan.B.Do("click HudManager/ServerDisconnectedWindow/Reconnect", "click HudManager/ServerDisconnectedWindow/Reconnect");
+            lan.Run(() => lan.B.Last.Contains("text CommonCanvas/Toast/Text: Could not connect to server!"));
+            Assert.DoesNotContain("Exception", lan.B.Log);
             lan.B.Do("click HudManager/ServerDisconnectedWindow/ContinueWithAI");
             lan.Run(() => lan.B.Last.Contains("image HudManager/PlayerHUDs/Red/Picture: AI"));
             lan.Play(() => lan.B.Log.Contains("AIPlayer>>"));

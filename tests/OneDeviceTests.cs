@@ -12,6 +12,10 @@ public class OneDeviceTests : GameTest
         Assert.True(GameSettings.Is_GameManager_Initialized && GameSettings.Is_API_Initialized);
         Assert.Contains("Level loaded! Menu", Log.ToString());
         Assert.Contains("button MenuCanvas/MainPage/Play", Screen());
+        UnityEngine.SceneManagement.SceneManager.LoadScene(GameConstants.Initializers);
+        Host.Wait(1.5f);
+        Assert.Contains("button MenuCanvas/MainPage/Play", Screen());
+        Assert.Single(Object.FindObjectsOfType(typeof(CommonUIManager)));
     }
 
     [Fact]
@@ -21,6 +25,8 @@ public class OneDeviceTests : GameTest
         const string seats = "MenuCanvas/LobbyPage/Players/";
         Do("click MenuCanvas/MainPage/Play", "click " + seats + "Green/Swap");
         Assert.Contains("image " + seats + "Green/Type: Human", Screen());
+        MenuManager.Instance.ShowPage("LobbyPage");
+        Assert.Contains("button MenuCanvas/LobbyPage/Start", Screen());
         Do("click " + seats + "Green/Active", "click " + seats + "Blue/Active", "click " + seats + "Yellow/Active");
         Assert.Contains("text " + seats + "Green/Name: Not Playing", Screen());
         Assert.Equal(PlayerType.None, GameSettings.Green.Type);

@@ -88,8 +88,8 @@ public class RuleTests : GameTest
     public void The_game_state_string_restores_the_board()
     {
         if (Outside()) return;
-        StartMatch(PlayerType.Human, PlayerType.Human, PlayerType.None, PlayerType.None);
-        TPlayer red = Player(PlayerColor.Red), green = Player(PlayerColor.Green);
+        StartMatch(PlayerType.Human, PlayerType.Human, PlayerType.Human, PlayerType.None);
+        TPlayer red = Player(PlayerColor.Red), green = Player(PlayerColor.Green), blue = Player(PlayerColor.Blue);
         Place(red.Pawns[1], 10);
         Place(green.Pawns[2], 49);
         red.score = 250;
@@ -113,5 +113,10 @@ public class RuleTests : GameTest
         Assert.False(Game.IsFirstKill);
         Assert.Equal(red, Game.WhosTurn);
         Assert.Equal(GameCycle.WaitForThrow, Game.Stage);
+        green.IsFineshed = true;
+        Game.Stage = GameCycle.DataUpdate;
+        Game.DeserializeGamePlayInfo(Game.GetSerializedGamePlayInfo());
+        Assert.Equal(blue, Game.WhosTurn);
+        Assert.DoesNotContain(green, Game.PlayingPlayers);
     }
 }

@@ -82,6 +82,8 @@ public class ServiceTests : GameTest
             Assert.Equal(new object[] { User, 15 }, new object[] { profile.LastLoggedinUser, profile.SilverCowries });
             Do("click MenuCanvas/MainPage/GooglePlay", "click MenuCanvas/GooglePlayWindow/SignOut");
             Assert.Equal(new object[] { "Guest", 10 }, new object[] { profile.LastLoggedinUser, profile.SilverCowries });
+            SignInFromMenu();
+            Assert.Equal(new object[] { User, 15 }, new object[] { profile.LastLoggedinUser, profile.SilverCowries });
             return;
         }
         SignInFromMenu();
@@ -106,6 +108,11 @@ public class ServiceTests : GameTest
         var profile = TProfileData.Instance;
         Do("click MenuCanvas/MainPage/Facebook", "click MenuCanvas/FacebookWindow/Like");
         Assert.Contains("OpenURL: https://www.facebook.com/000000000000000", Log.ToString());
+        Environment.SetEnvironmentVariable("FB_LOGIN_CANCEL", "1");
+        Do("click MenuCanvas/FacebookWindow/Share");
+        Environment.SetEnvironmentVariable("FB_LOGIN_CANCEL", null);
+        Assert.Contains("Login Failed!", Log.ToString());
+        Assert.DoesNotContain("Exception", Log.ToString());
         Do("click MenuCanvas/FacebookWindow/Share");
         Assert.Contains("Facebook: logged in as " + User, Log.ToString());
         Assert.Equal(12, profile.SilverCowries);

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity, Facebook.MiniJSON): init, login as this
-// machine's user, and share and app requests that answer with a result carrying a new "id".
-// MiniJSON's Json.Deserialize goes through System.Text.Json.
+// machine's user, and share and app requests that answer with a result carrying a new "id" in its
+// RawResult; a result's ToString is a readable summary. With FB_LOGIN_CANCEL=1 in the environment
+// the person cancels the login dialog. MiniJSON's Json.Deserialize goes through System.Text.Json.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public string RawResult { get; set; }
-        public override string ToString() { return RawResult; }
+        public override string ToString() { return "Facebook result: error " + (Error ?? "none") + ", raw " + RawResult; }
         public static Result WithNewId() { return new Result { RawResult = "{\"id\":\"" + Guid.NewGuid().ToString("N") + "\"}" }; }
     }
 
@@ -60,6 +61,12 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
+            if (Environment.GetEnvironmentVariable("FB_LOGIN_CANCEL") == "1")
+            {
+                Debug.Log("Facebook: login cancelled");
+                if (callback != null) callback(new Result { RawResult = "{\"cancelled\":true}" });
+                return;
+            }
             AccessToken.CurrentAccessToken = new AccessToken { UserId = Environment.UserName };
             Debug.Log("Facebook: logged in as " + Environment.UserName);
             if (callback != null) callback(new Result { RawResult = "{\"user_id\":\"" + Environment.UserName + "\"}" });

@@ -152,7 +152,8 @@ namespace UnityEngine.Networking
         static int nextId;
 
         public static bool active { get; private set; }
-        public static List<NetworkConnection> connections { get { return live.ToList(); } }
+        /// <summary>Indexed by connection id, as UNet keeps it: a closed connection leaves null in its place.</summary>
+        public static List<NetworkConnection> connections { get { return Enumerable.Range(0, nextId).Select(id => live.FirstOrDefault(c => c.connectionId == id)).ToList(); } }
 
         public static bool Listen(int serverPort)
         {
@@ -248,6 +249,7 @@ namespace UnityEngine.Networking
             listener = null;
             foreach (var conn in live.ToList()) conn.Disconnect();
             live.Clear();
+            nextId = 0;
             handlers.Clear();
             active = false;
         }
