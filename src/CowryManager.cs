@@ -29,7 +29,7 @@ public class CowryManager : TBehaviour
         {
             if (!syncFromServer)
             {
-                int num = 0;
+                int settledCount = 0;
 
                 foreach (var item in Cowries)
                 {
@@ -38,14 +38,14 @@ public class CowryManager : TBehaviour
                     {
                         if (item.angularVelocity.magnitude < 0.15f)
                         {
-                            ++num;
+                            ++settledCount;
                         }
                     }
                 }
 
                 // When all shells settle or the throw timeout passes, the throw ends, so a shell
                 // that never stops cannot stall the turn.
-                if (num == Cowries.Count || Time.time > throwendtime)
+                if (settledCount == Cowries.Count || Time.time > throwendtime)
                 {
                     // A forced result greater than zero overrides the physics; the default of -1
                     // means "read the shells".
@@ -74,9 +74,9 @@ public class CowryManager : TBehaviour
     {
         for (int i = 0; i < GameSettings.NUM_COWRIES; i++)
         {
-            GameObject cow = Instantiate(TAssetMarket.Instance.CowryModels[0]) as GameObject;
-            cow.transform.parent = transform;
-            Cowries.Add(cow.GetComponent<Rigidbody>());
+            GameObject cowry = Instantiate(TAssetMarket.Instance.CowryModels[0]);
+            cowry.transform.parent = transform;
+            Cowries.Add(cowry.GetComponent<Rigidbody>());
         }
     }
 
@@ -90,12 +90,12 @@ public class CowryManager : TBehaviour
         {
             // Each shell starts within 2 units of the throw point on each axis before any force is
             // applied.
-            var ydown = point.forward;
+            var forward = point.forward;
 
             foreach (var item in Cowries)
             {
-                var dist = new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), Random.Range(-2f, 2f));
-                item.transform.position = point.position + dist;
+                var offset = new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), Random.Range(-2f, 2f));
+                item.transform.position = point.position + offset;
             }
 
             //  the last x and z forces are multiplied by the player forward
@@ -103,10 +103,10 @@ public class CowryManager : TBehaviour
             foreach (var item in Cowries)
             {
                 Vector3 spin = new Vector3(Random.Range(500, 1400), Random.Range(500, 1400), Random.Range(500, 1400));
-                item.GetComponent<Rigidbody>().angularVelocity = spin;
+                item.angularVelocity = spin;
                 // Random.Range(-5, -10) on ints gives -5 to -9, a downward impulse.
-                Vector3 force = new Vector3(Random.Range(13, 15) * ydown.x, Random.Range(-5, -10), Random.Range(13, 15) * ydown.z);
-                item.GetComponent<Rigidbody>().AddForce(force, ForceMode.Impulse);
+                Vector3 force = new Vector3(Random.Range(13, 15) * forward.x, Random.Range(-5, -10), Random.Range(13, 15) * forward.z);
+                item.AddForce(force, ForceMode.Impulse);
             }
         }
         GameManager.sfxPlayer.Play("Cowries", 0.2f);
@@ -146,7 +146,7 @@ public class CowryManager : TBehaviour
     {
         foreach (var item in Cowries)
         {
-            item.GetComponent<Rigidbody>().isKinematic = enable;
+            item.isKinematic = enable;
         }
 
         syncFromServer = enable;

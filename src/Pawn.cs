@@ -99,14 +99,14 @@ public class Pawn : TBehaviour
     {
         ShadingIndex = index;
         Renderer rend = Model.GetComponent<Renderer>();
-        MaterialPropertyBlock property = new MaterialPropertyBlock();
+        MaterialPropertyBlock propertyBlock = new MaterialPropertyBlock();
         // Uses a property block so each pawn is tinted without creating material instances. index
         // must be a valid index into Tints.
-        rend.GetPropertyBlock(property);
+        rend.GetPropertyBlock(propertyBlock);
 
-        property.SetColor("_Color", Tints[index]);
+        propertyBlock.SetColor("_Color", Tints[index]);
 
-        rend.SetPropertyBlock(property);
+        rend.SetPropertyBlock(propertyBlock);
  
     }
 

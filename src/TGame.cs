@@ -121,8 +121,8 @@ public class TGame : TBehaviour
     /// </summary>
     public TPlayer Spawn(PlayerSelections selection, PlayerPath path, int shadeIndex, Transform throwpos, bool remotplayer)
     {
-		var p = new GameObject(selection.Name);
-        TPlayer tp = p.AddComponent<TPlayer>();
+		var playerObject = new GameObject(selection.Name);
+        TPlayer tp = playerObject.AddComponent<TPlayer>();
         tp.Type = selection.Type;
         tp.Path = path;
         tp.PColor = selection.PColor;
@@ -143,14 +143,14 @@ public class TGame : TBehaviour
         // and pawn agree on location.
         for (int i = 0; i < GameSettings.NUM_PAWNS_PER_PLAYER; i++)
         {
-            GameObject po = Instantiate<GameObject>(TAssetMarket.Instance.PawnModels[selection.PawnModel]);
-            tp.Pawns.Add(po.GetComponent<Pawn>());
-            po.GetComponent<Pawn>().SetShade(shadeIndex);
-            po.transform.parent = p.transform;
-            po.GetComponent<Pawn>().Player = tp;
+            GameObject pawnObject = Instantiate<GameObject>(TAssetMarket.Instance.PawnModels[selection.PawnModel]);
+            tp.Pawns.Add(pawnObject.GetComponent<Pawn>());
+            pawnObject.GetComponent<Pawn>().SetShade(shadeIndex);
+            pawnObject.transform.parent = playerObject.transform;
+            pawnObject.GetComponent<Pawn>().Player = tp;
             
-            po.GetComponent<Pawn>().LocationZone = path.Points[0].GetComponent<Zone>();
-            path.Points[0].GetComponent<Zone>().Pawns.Add(po.GetComponent<Pawn>());
+            pawnObject.GetComponent<Pawn>().LocationZone = path.Points[0].GetComponent<Zone>();
+            path.Points[0].GetComponent<Zone>().Pawns.Add(pawnObject.GetComponent<Pawn>());
         }
 
         tp.Reset();
@@ -367,11 +367,10 @@ public class TGame : TBehaviour
 
         if (PlayingPlayers.Count > 0)
         {
-            var e = PlayingPlayers;
             // Players still racing at the end are ranked after those who finished, by score from
             // highest down.
-            var g = e.OrderByDescending(o => o.score).ToList();
-            foreach (var p in g)
+            var byScore = PlayingPlayers.OrderByDescending(player => player.score).ToList();
+            foreach (var p in byScore)
             {
                 p.Rank = rank;
                 rank++;
@@ -504,18 +503,18 @@ public class TGame : TBehaviour
     public void SetPlayerIDsInfo(string data)
     {
         data = data.Trim('|');
-        Dictionary<string, int> dic = new Dictionary<string, int>();
-        string[] strs = data.Split('|');
+        Dictionary<string, int> idsByColor = new Dictionary<string, int>();
+        string[] fields = data.Split('|');
         // Stops before a trailing odd field; a repeated colour keeps its last ID, and a player
         // whose colour is absent keeps its ID.
-        for (int i = 0; i + 1 < strs.Length;i+=2)
+        for (int i = 0; i + 1 < fields.Length;i+=2)
         {
-            dic[strs[i]] = Convert.ToInt32(strs[i+1]);
+            idsByColor[fields[i]] = Convert.ToInt32(fields[i+1]);
         }
         foreach (TPlayer p in Game.Players)
         {
             int id;
-            if (dic.TryGetValue(p.PColor.ToString(), out id))
+            if (idsByColor.TryGetValue(p.PColor.ToString(), out id))
                 p.ChangeID(id);
         }
     }
@@ -540,19 +539,19 @@ public class TGame : TBehaviour
     public void SetPawnIDsInfo(string data)
     {
         data = data.Trim('|');
-        Dictionary<string, Dictionary<string,int>> dic = new Dictionary<string, Dictionary<string, int>>();
-        string[] strs = data.Split('|');
-        for (int i = 0; i + 2 < strs.Length; i+=3)
+        Dictionary<string, Dictionary<string,int>> pawnIdsByColor = new Dictionary<string, Dictionary<string, int>>();
+        string[] fields = data.Split('|');
+        for (int i = 0; i + 2 < fields.Length; i+=3)
         {
-            if (!dic.ContainsKey(strs[i])){
-                dic.Add(strs[i], new Dictionary<string, int>());
+            if (!pawnIdsByColor.ContainsKey(fields[i])){
+                pawnIdsByColor.Add(fields[i], new Dictionary<string, int>());
             }
-            dic[strs[i]][strs[i + 1]] = Convert.ToInt32(strs[i + 2]);
+            pawnIdsByColor[fields[i]][fields[i + 1]] = Convert.ToInt32(fields[i + 2]);
         }
         foreach (TPlayer p in Game.Players)
         {
             Dictionary<string, int> pawnIds;
-            if (!dic.TryGetValue(p.PColor.ToString(), out pawnIds)) continue;
+            if (!pawnIdsByColor.TryGetValue(p.PColor.ToString(), out pawnIds)) continue;
             for (int i = 0; i < p.Pawns.Count;i++ )
             {
                 int id;
@@ -583,27 +582,27 @@ public class TGame : TBehaviour
         s += Game.State + "|";
 
         s += ">";
-        foreach (TPlayer o in Game.Players)
+        foreach (TPlayer player in Game.Players)
         {
             s += "<TPlayer|";
-            s += o.ID + "|";
-            s += o.IsKilled  + "|";
-            s += o.IsFineshed + "|";
-            s += o.State + "|";
-            s += o.GotKilled + "|";
-            s += o.Rank + "|";
-            s += o.score + "|";
+            s += player.ID + "|";
+            s += player.IsKilled  + "|";
+            s += player.IsFineshed + "|";
+            s += player.State + "|";
+            s += player.GotKilled + "|";
+            s += player.Rank + "|";
+            s += player.score + "|";
             
-            if (o.KilledPawns.Count > 0)
+            if (player.KilledPawns.Count > 0)
             {
-                foreach (Pawn p in o.KilledPawns)
+                foreach (Pawn p in player.KilledPawns)
                 {
                     s += p.ID + ",";
                 }
             }else s += "null";
             
             s += ">";
-            foreach (Pawn p in o.Pawns)
+            foreach (Pawn p in player.Pawns)
             {
                 s += "<Pawn|";
                 s += p.ID + "|";
@@ -629,8 +628,8 @@ public class TGame : TBehaviour
         print("Recieved >>");
         print(data);
 
-        string t = string.Empty;
-        List<string> tl = new List<string>();
+        string record = string.Empty;
+        List<string> records = new List<string>();
         // Splits on angle brackets only; text between ">" and the next "<" is dropped, and "<"
         // restarts the buffer.
         foreach (char c in data)
@@ -638,28 +637,28 @@ public class TGame : TBehaviour
             
             if (c == '<')
             {
-                t = string.Empty;
+                record = string.Empty;
             }
             else if (c == '>')
             {
-                tl.Add(t);
+                records.Add(record);
             }
             else{
-                t += c;
+                record += c;
             }
         }
 
         //Clear Zones
-        Zone[] zs = FindObjectsOfType(typeof(Zone)) as Zone[];
+        Zone[] zones = FindObjectsOfType(typeof(Zone)) as Zone[];
         // Zones are emptied first because each restored pawn is re-added to its saved zone below.
-        foreach (Zone z in zs)
+        foreach (Zone z in zones)
         {
             z.Pawns.Clear();
         }
 
-        for (int i = 0; i < tl.Count;i++ )
+        for (int i = 0; i < records.Count;i++ )
         {
-            string s = tl[i].Trim('|');
+            string s = records[i].Trim('|');
             string[] info = s.Split('|');
             // Records with too few fields or unknown enum names are skipped instead of throwing in
             // Enum.Parse.

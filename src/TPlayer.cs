@@ -240,7 +240,7 @@ public class TPlayer : TBehaviour
     /// </summary>
     public List<Pawn> ListMovablePawns()
     {
-        List<Pawn> list = new List<Pawn>();
+        List<Pawn> movable = new List<Pawn>();
         foreach (Pawn p in Pawns)
         {
             if (p.IsRealeased)
@@ -254,15 +254,15 @@ public class TPlayer : TBehaviour
                         Zone z = Path.Points[p.LocationPathIndex + Game.LastCowryResult].GetComponent<Zone>();
                         if (z.IsSafeZone)
                         {
-                            list.Add(p);
+                            movable.Add(p);
                             continue;
                         }
                         else
                         {
                             // Only own pawns block; an opponent on an unsafe square is a capture
                             // target.
-                            if (!isThereAnyPawn(z))
-                                list.Add(p);
+                            if (!HasOwnPawnOn(z))
+                                movable.Add(p);
                             continue;
                         }
                     }
@@ -272,13 +272,13 @@ public class TPlayer : TBehaviour
             {
                 if ((GameSettings.SpecialResult.Contains(Game.LastCowryResult)))
                 {
-                    list.Add(p);
+                    movable.Add(p);
                 }
             }
         }
 
-        movablePawns = list;
-        return list;
+        movablePawns = movable;
+        return movable;
     }
 
     public void ReleasePawn(Pawn p)
@@ -409,7 +409,7 @@ public class TPlayer : TBehaviour
     /// <summary>
     /// Checks only this player's own pawns, by zone index.
     /// </summary>
-    private bool isThereAnyPawn(Zone zone)
+    private bool HasOwnPawnOn(Zone zone)
     {
         foreach (Pawn p in Pawns)
         {
@@ -424,13 +424,13 @@ public class TPlayer : TBehaviour
 
     public List<Pawn> GetUnreleasedPawns()
     {
-        List<Pawn> list = new List<Pawn>();
+        List<Pawn> unreleased = new List<Pawn>();
         foreach (Pawn p in Pawns)
         {
             if (!p.IsRealeased)
-                list.Add(p);
+                unreleased.Add(p);
         }
-        return list;
+        return unreleased;
     }
 
     public void ActivatePointers(List<Pawn> pawns, bool state)
@@ -568,22 +568,22 @@ public class TPlayer : TBehaviour
             if (p != pawn.Player)
             {
                 var checkedOrigin = new List<int>();
-                foreach (Pawn orPawn in p.Pawns)
+                foreach (Pawn enemyPawn in p.Pawns)
                 {
-                    if (orPawn.IsRealeased)
+                    if (enemyPawn.IsRealeased)
                     {
                         for (int i = 1; i <= GameSettings.NUM_COWRIES; i++)
                         {
-                            if (!checkedOrigin.Contains(i) && orPawn.LocationPathIndex + i == orPawn.Player.Path.Points.IndexOf(dest.transform))
+                            if (!checkedOrigin.Contains(i) && enemyPawn.LocationPathIndex + i == enemyPawn.Player.Path.Points.IndexOf(dest.transform))
                             {
                                 checkedOrigin.Add(i);
                                 danger += 30;
                             }
                         }
-                        int s = GameSettings.NUM_COWRIES * 2;
-                        if (!checkedOrigin.Contains(s) && orPawn.LocationPathIndex + s == orPawn.Player.Path.Points.IndexOf(dest.transform))
+                        int maxResult = GameSettings.NUM_COWRIES * 2;
+                        if (!checkedOrigin.Contains(maxResult) && enemyPawn.LocationPathIndex + maxResult == enemyPawn.Player.Path.Points.IndexOf(dest.transform))
                         {
-                            checkedOrigin.Add(s);
+                            checkedOrigin.Add(maxResult);
                             danger += 30;
                         }
                     }

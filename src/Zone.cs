@@ -50,22 +50,22 @@ public class Zone : TBehaviour {
         if (Pawns.Count <= 1) return;
         // Integer split of the full circle: 3 pawns are placed 120 degrees apart, on a 0.35 radius
         // around the zone centre.
-        int degree = 360 / Pawns.Count;
-        int d = 0;
+        int angleStep = 360 / Pawns.Count;
+        int angle = 0;
 
         // An even count is turned 45 degrees, so two pawns sit at 45 and 225 degrees.
-        if (Pawns.Count % 2 == 0) d = 45;
+        if (Pawns.Count % 2 == 0) angle = 45;
 
         foreach (Pawn p in Pawns)
         {
             Vector3 pos = new Vector3();
-            pos.x = transform.position.x + 0.35f * Mathf.Cos(Mathf.Deg2Rad * d);
-            pos.z = transform.position.z + 0.35f * Mathf.Sin(Mathf.Deg2Rad * d);
+            pos.x = transform.position.x + 0.35f * Mathf.Cos(Mathf.Deg2Rad * angle);
+            pos.z = transform.position.z + 0.35f * Mathf.Sin(Mathf.Deg2Rad * angle);
             pos.y = transform.position.y;
 
             p.transform.position = pos;
 
-            d = d + degree;
+            angle = angle + angleStep;
         }
     }
 }
