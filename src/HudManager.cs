@@ -276,21 +276,21 @@ public class HudManager : TBehaviour
         if (Profile.SilverCowries >= 2)
         {
             Profile.UpdateSilverCowries(-2);
-            List<Pawn> unreleasedPawn = unluckyPlayer.GetUnreleasedPawns();
-            if(unreleasedPawn.Count > 0)
+            List<Pawn> unreleasedPawns = unluckyPlayer.GetUnreleasedPawns();
+            if(unreleasedPawns.Count > 0)
             {
                 // Only the first unreleased pawn is freed. The host broadcasts the release and a
                 // client asks the host, so each side applies it once.
-                unreleasedPawn[0].IsRealeased = true;
+                unreleasedPawns[0].IsRealeased = true;
                 if(Game.Mode == GameMode.LAN)
                 {
                     if (LAN.IsServer)
                     {
-                        LAN.Functions.BroadCastReleasePawnWithSC(unreleasedPawn[0].ID);
+                        LAN.Functions.BroadCastReleasePawnWithSC(unreleasedPawns[0].ID);
                     }
                     if (LAN.IsClientOnly)
                     {
-                        LAN.Functions.SendPawnReleaseWithSCRequest(unreleasedPawn[0].ID);
+                        LAN.Functions.SendPawnReleaseWithSCRequest(unreleasedPawns[0].ID);
                     }
                 }
             }
@@ -376,19 +376,19 @@ public class HudManager : TBehaviour
         // event that arrives anyway does nothing.
         if(rewardPlayer != null)
         {
-            List<Pawn> unreleasedPawn = rewardPlayer.GetUnreleasedPawns();
-            if (unreleasedPawn.Count > 0)
+            List<Pawn> unreleasedPawns = rewardPlayer.GetUnreleasedPawns();
+            if (unreleasedPawns.Count > 0)
             {
-                rewardPlayer.ReleasePawn(unreleasedPawn[0]);
+                rewardPlayer.ReleasePawn(unreleasedPawns[0]);
                 if (Game.Mode == GameMode.LAN)
                 {
                     if (LAN.IsServer)
                     {
-                        LAN.Functions.BroadCastReleasePawnWithSC(unreleasedPawn[0].ID);
+                        LAN.Functions.BroadCastReleasePawnWithSC(unreleasedPawns[0].ID);
                     }
                     if (LAN.IsClientOnly)
                     {
-                        LAN.Functions.SendPawnReleaseWithSCRequest(unreleasedPawn[0].ID);
+                        LAN.Functions.SendPawnReleaseWithSCRequest(unreleasedPawns[0].ID);
                     }
                 }
             }

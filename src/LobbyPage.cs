@@ -165,9 +165,9 @@ public class LobbyPage : GameUI {
 
     private void StartGameForSinglePlayer()
     {
-        // Each colour counts as human, AI or, for any other type, LAN. LAN players do not count
+        // Each colour counts as human, AI or, for any other type, None. None players do not count
         // toward the two-player minimum.
-        int lanPlayers = 0;
+        int nonePlayers = 0;
         int humanPlayers = 0;
         int AIPlayers = 0;
 
@@ -181,7 +181,7 @@ public class LobbyPage : GameUI {
         }
         else
         {
-            lanPlayers++;
+            nonePlayers++;
         }
 
         if (GameSettings.Blue.Type == PlayerType.Human)
@@ -194,7 +194,7 @@ public class LobbyPage : GameUI {
         }
         else
         {
-            lanPlayers++;
+            nonePlayers++;
         }
 
         if (GameSettings.Green.Type == PlayerType.Human)
@@ -207,7 +207,7 @@ public class LobbyPage : GameUI {
         }
         else
         {
-            lanPlayers++;
+            nonePlayers++;
         }
 
         if (GameSettings.Yellow.Type == PlayerType.Human)
@@ -220,7 +220,7 @@ public class LobbyPage : GameUI {
         }
         else
         {
-            lanPlayers++;
+            nonePlayers++;
         }        
         // Two of human plus AI are required first, then at least one human.
         if ((humanPlayers + AIPlayers) > 1)

@@ -32,20 +32,20 @@ public class MatchBoard : TBehaviour {
 		}
 		// Rank ascending, so rank 1 comes first. OrderBy is stable, so tied ranks keep the order
 		// of Game.Players.
-		List<TPlayer> list = Game.Players.OrderBy(o => o.Rank).ToList();
+		List<TPlayer> rankedPlayers = Game.Players.OrderBy(player => player.Rank).ToList();
 		
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < rankedPlayers.Count; i++)
 		{
 			GameObject playerStats;
-			if (list[i].PColor == PlayerColor.Red)
+			if (rankedPlayers[i].PColor == PlayerColor.Red)
 			{
 				playerStats = Red;
 			}
-			else if (list[i].PColor == PlayerColor.Green)
+			else if (rankedPlayers[i].PColor == PlayerColor.Green)
 			{
 				playerStats = Green;
 			}
-			else if (list[i].PColor == PlayerColor.Blue)
+			else if (rankedPlayers[i].PColor == PlayerColor.Blue)
 			{
 				playerStats = Blue;
 			}
@@ -54,9 +54,9 @@ public class MatchBoard : TBehaviour {
 				playerStats = Yellow;
 			}
 			
-			playerStats.transform.Find("Score").GetComponent<Text>().text = list[i].score.ToString();
-			playerStats.transform.Find("NickName").GetComponent<Text>().text = list[i].Name;
-			playerStats.transform.Find("Rank").GetComponent<Text>().text = list[i].Rank.ToString();
+			playerStats.transform.Find("Score").GetComponent<Text>().text = rankedPlayers[i].score.ToString();
+			playerStats.transform.Find("NickName").GetComponent<Text>().text = rankedPlayers[i].Name;
+			playerStats.transform.Find("Rank").GetComponent<Text>().text = rankedPlayers[i].Rank.ToString();
 			// The sibling index puts the rows in ranking order inside the layout.
 			playerStats.transform.SetSiblingIndex(i);
 			playerStats.SetActive(true);
@@ -72,7 +72,6 @@ public class MatchBoard : TBehaviour {
 		float sizeX = GetComponent<RectTransform>().sizeDelta.x;
 		float containerWidth = sizeX / (div);
 		float startOffset = -1 * sizeX / 2;
-		float position = startOffset + (containerWidth * (index + 1) - (containerWidth / 2));
-		return position;
+		return startOffset + (containerWidth * (index + 1) - (containerWidth / 2));
 	}
 }
