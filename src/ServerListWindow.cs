@@ -106,11 +106,11 @@ public class ServerListWindow : GameUI
 
 	{
 
-		foreach(var data in LAN.discovery.servers)
+		foreach(var entry in LAN.discovery.servers)
 
 		{
 
-			AddServerItem(data.Value.ip,data.Value.data);
+			AddServerItem(entry.Value.ip,entry.Value.data);
 
 		}
 
@@ -134,15 +134,15 @@ public class ServerListWindow : GameUI
 
 		{
 
-			GameObject obj = Instantiate<GameObject>(Template);
+			GameObject row = Instantiate<GameObject>(Template);
 
-			obj.SetActive(true);
+			row.SetActive(true);
 
-			obj.transform.SetParent(templateRoot);
+			row.transform.SetParent(templateRoot);
 
-			obj.transform.localScale = Vector3.one;
+			row.transform.localScale = Vector3.one;
 
-			ServerListItem item = obj.GetComponent<ServerListItem>();
+			ServerListItem item = row.GetComponent<ServerListItem>();
 
 			item.serverName.text = data;
 

@@ -115,9 +115,10 @@ public class TLANManager : TBehaviour
         Slots.Add(new LANSlot());
         Slots.Add(new LANSlot());
         Slots.Add(new LANSlot());
+        Slots.Add(new LANSlot());
         // The discovery component must sit on the same GameObject, or every discovery call below
         // throws.
-        Slots.Add(new LANSlot()); discovery = GetComponent<LANDiscovery>();
+        discovery = GetComponent<LANDiscovery>();
         Debug.Log("LAN Initialized!");
     }
 
@@ -254,7 +255,7 @@ public class TLANManager : TBehaviour
             TToast.Instance.Show("Failed to create host!");
         else
         {
-            NetworkClient client = ClientScene.ConnectLocalServer();
+            ClientScene.ConnectLocalServer();
             // Server handlers are registered only after a successful Listen. A failed Listen
             // leaves them unregistered.
             RegisterServerHandlers();
@@ -270,7 +271,7 @@ public class TLANManager : TBehaviour
     public void CreateClient()
     {
         Disconnect();
-        NetworkClient client = new NetworkClient();
+        new NetworkClient();
         SearchForServers();
     }
 
@@ -282,10 +283,10 @@ public class TLANManager : TBehaviour
     public void ConnectToRemoteServer(string ip, int port)
     {
         ServerIP = ip;
-        var slots = new List<LANSlot>(Slots);
+        var savedSlots = new List<LANSlot>(Slots);
         Disconnect();
         if (IsGameStarted)
-            Slots = slots;
+            Slots = savedSlots;
         if (NetworkClient.allClients.Count == 0)
             new NetworkClient();
         NetworkClient client = NetworkClient.allClients[0];
@@ -467,10 +468,10 @@ public class TLANManager : TBehaviour
     /// </summary>
     public void ConvertToserver()
     {
-        var slots = new List<LANSlot>(Slots);
+        var savedSlots = new List<LANSlot>(Slots);
         CreateHost();
         Game.CowryMan.SyncFromServer(false);
-        Slots = slots;
+        Slots = savedSlots;
         for (int i = 0; i < Slots.Count; i++)
         {
             LANSlot slot = Slots[i];
