@@ -214,16 +214,16 @@ public class TFacebook : TBehaviour
     /// </summary>
     private bool checkPackageAppIsPresent(string package)
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject pm = currentActivity.Call<AndroidJavaObject>("getPackageManager");
-        AndroidJavaObject installed = pm.Call<AndroidJavaObject>("getInstalledPackages", 0);
-        int num = installed.Call<int>("size");
-        for (int i = 0; i < num; i++)
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
+        AndroidJavaObject installedPackages = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
+        int packageCount = installedPackages.Call<int>("size");
+        for (int i = 0; i < packageCount; i++)
         {
-            var obj = installed.Call<AndroidJavaObject>("get", i);
-            string name = obj.Get<string>("packageName");
-            if(name.CompareTo(package) == 0)
+            var packageInfo = installedPackages.Call<AndroidJavaObject>("get", i);
+            string packageName = packageInfo.Get<string>("packageName");
+            if(packageName.CompareTo(package) == 0)
                 return true;
         }
         return false;

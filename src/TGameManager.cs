@@ -60,8 +60,7 @@ public class TGameManager : MonoBehaviour
     {
         if (GameObject.Find("Game") != null) Destroy(GameObject.Find("Game"));
         var gameObj = new GameObject("Game");
-        var game = (TGame)gameObj.AddComponent<T>();
-        return game;
+        return gameObj.AddComponent<T>();
     }
 
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)

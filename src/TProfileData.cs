@@ -95,10 +95,10 @@ public class TProfileData : TBehaviour
         Achivements.Add(new TAchivement("ACHIEVEMENT_ID_100000_MILE", "10", "100000Mile", true));
     }
 
-    public void LoadLocalData(string username)
+    public void LoadLocalData(string userid)
     {
-        LoadLocalAchivments(username);
-        // These reads use LastLoggedinUser, not the username argument, so callers must set
+        LoadLocalAchivments(userid);
+        // These reads use LastLoggedinUser, not the userid argument, so callers must set
         // LastLoggedinUser first.
         CareerScore = PlayerPrefs.GetInt(LastLoggedinUser + "_CareerScore");
         CareerKills = PlayerPrefs.GetInt(LastLoggedinUser + "_CareerKills");
@@ -112,20 +112,20 @@ public class TProfileData : TBehaviour
         IsLANDisconnected = PlayerPrefs.GetString("IsLANDisconnected", "False");
     }
 
-    public void LoadLocalAchivments(string username)
+    public void LoadLocalAchivments(string userid)
     {
         Debug.Log("Loading Local Achivements...");
         for (int i = 0; i < Achivements.Count; i++)
         {
-            Achivements[i].Value = PlayerPrefs.GetInt(username + "_ACV_" + i, 0);
+            Achivements[i].Value = PlayerPrefs.GetInt(userid + "_ACV_" + i, 0);
         }
     }
 
-    public void SaveLocalAchivements(string username)
+    public void SaveLocalAchivements(string userid)
     {
         for (int i = 0; i < Achivements.Count; i++)
         {
-            PlayerPrefs.SetInt(username + "_ACV_" + i, Achivements[i].Value);
+            PlayerPrefs.SetInt(userid + "_ACV_" + i, Achivements[i].Value);
         }
     }
 
@@ -156,13 +156,13 @@ public class TProfileData : TBehaviour
     /// Queues an increment for a later upload. Values accumulate, e.g. storing 2 then 3 leaves 5
     /// pending. An achievement not in the list gives index -1.
     /// </summary>
-    public void StoreAchivement(TAchivement achive, int Val)
+    public void StoreAchivement(TAchivement achive, int steps)
     {
         var index = Achivements.IndexOf(achive);
 
 
         int storedvalues = PlayerPrefs.GetInt(LastLoggedinUser + "_StoreACV_" + index, 0);
-        PlayerPrefs.SetInt(LastLoggedinUser + "_StoreACV_" + index, storedvalues + Val);
+        PlayerPrefs.SetInt(LastLoggedinUser + "_StoreACV_" + index, storedvalues + steps);
     }
 
     public bool UserExists(string userid)
@@ -249,26 +249,26 @@ public class TProfileData : TBehaviour
         PlayerPrefs.SetInt(LastLoggedinUser + "_CareerKills", currKills + kills);
     }
 
-    public void UpdateGamesPlayed(int num)
+    public void UpdateGamesPlayed(int games)
     {
-        GamesPlayed = GamesPlayed + num;
+        GamesPlayed = GamesPlayed + games;
         var currPlayed = PlayerPrefs.GetInt(LastLoggedinUser + "_GamesPlayed", 0);
-        PlayerPrefs.SetInt(LastLoggedinUser + "_GamesPlayed", currPlayed + num);
+        PlayerPrefs.SetInt(LastLoggedinUser + "_GamesPlayed", currPlayed + games);
     }
 
-    public void UpdateGamesWon(int num)
+    public void UpdateGamesWon(int wins)
     {
-        GamesWon = GamesWon + num;
+        GamesWon = GamesWon + wins;
         var currWon = PlayerPrefs.GetInt(LastLoggedinUser + "_GamesWon", 0);
-        PlayerPrefs.SetInt(LastLoggedinUser + "_GamesWon", currWon + num);
+        PlayerPrefs.SetInt(LastLoggedinUser + "_GamesWon", currWon + wins);
 
     }
 
-    public void UpdateSilverCowries(int num)
+    public void UpdateSilverCowries(int cowries)
     {
-        SilverCowries = SilverCowries + num;
+        SilverCowries = SilverCowries + cowries;
         var currCowries = PlayerPrefs.GetInt(LastLoggedinUser + "_SilverCowries", 10);
-        PlayerPrefs.SetInt(LastLoggedinUser + "_SilverCowries", currCowries + num);
+        PlayerPrefs.SetInt(LastLoggedinUser + "_SilverCowries", currCowries + cowries);
 
     }
 
