@@ -109,7 +109,7 @@ public class CowryManager : TBehaviour
                 item.AddForce(force, ForceMode.Impulse);
             }
         }
-        GameManager.sfxPlayer.Play("Cowries", 0.2f);
+        GameManager.sfxPlayer.Play(GameConstants.CowriesSoundName, 0.2f);
 
         // The timeout uses scaled time, so at speed 2.0 the 5-second limit passes in about 2.5
         // real seconds.

@@ -49,6 +49,6 @@ public class ExtraTurn : HudSlider
 
         GetComponent<Image>().sprite = Colors[index];
         StartCoroutine("ShowHud");
-        GameManager.sfxPlayer.Play("ExtraTurn", 0, 1);
+        GameManager.sfxPlayer.Play(GameConstants.ExtraTurnSoundName, 0, 1);
     }
 }

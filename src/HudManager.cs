@@ -130,11 +130,11 @@ public class HudManager : TBehaviour
             LAN.IsGameStarted = false;
             LAN.ResetSlots();
         }
-        SceneManager.LoadScene("Menu");
+        SceneManager.LoadScene(GameConstants.MenuSceneName);
     }
     public void OnReplay()
     {
-        SceneManager.LoadScene("GameRoom");
+        SceneManager.LoadScene(GameConstants.GameSceneName);
     }
     public void OnThrowButton()
     {

@@ -227,7 +227,7 @@ public class LobbyPage : GameUI {
         {
             if (humanPlayers > 0)
             {
-                SceneManager.LoadScene("GameRoom");
+                SceneManager.LoadScene(GameConstants.GameSceneName);
             }
             else
             {

@@ -237,7 +237,7 @@ public class MainMenu : TBehaviour
         {
             if (humanPlayers > 0)
             {
-                SceneManager.LoadScene("GameRoom");
+                SceneManager.LoadScene(GameConstants.GameSceneName);
             }
             else
             {

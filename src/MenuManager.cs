@@ -203,7 +203,7 @@ public class MenuManager : TBehaviour
 
     public void OnAnyButtonClick()
     {
-        GameManager.sfxPlayer.Play("ButtonClick01", 0f, 1f);
+        GameManager.sfxPlayer.Play(GameConstants.ButtonClick01, 0f, 1f);
     }
 
     public void OnHelpPage(bool value)

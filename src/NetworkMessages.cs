@@ -108,7 +108,7 @@ public class TLANFunctions : TBehaviour
     {
         if (!TLANManager.Instance.IsGameStarted)
         {
-            UnityEngine.SceneManagement.SceneManager.LoadScene("GameRoom");
+            UnityEngine.SceneManagement.SceneManager.LoadScene(GameConstants.GameSceneName);
             LAN.IsGameStarted = true;
         }
         NetworkServer.SendToAll(TNetworkMessageIds.StartGameId, new MsgStartGame());
@@ -122,7 +122,7 @@ public class TLANFunctions : TBehaviour
     {
         if (!TLANManager.Instance.IsGameStarted)
         {
-            UnityEngine.SceneManagement.SceneManager.LoadScene("GameRoom");
+            UnityEngine.SceneManagement.SceneManager.LoadScene(GameConstants.GameSceneName);
             LAN.IsGameStarted = true;
         }
     }

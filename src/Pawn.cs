@@ -145,17 +145,17 @@ public class Pawn : TBehaviour
 
     public void OnJumpEnd()
     {
-        GameManager.sfxPlayer.Play("PawnJump", pitch: 2);
+        GameManager.sfxPlayer.Play(GameConstants.PawnJumpSoundName, pitch: 2);
     }
 
     public void OnKillKick()
     {
-        GameManager.sfxPlayer.Play("PawnKillKick");
+        GameManager.sfxPlayer.Play(GameConstants.PawnKillKickSoundName);
     }
 
     public void OnDead()
     {
-        GameManager.sfxPlayer.Play("PawnDead");
+        GameManager.sfxPlayer.Play(GameConstants.PawnDeadSoundName);
     }
     #endregion
 

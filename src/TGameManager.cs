@@ -66,11 +66,11 @@ public class TGameManager : MonoBehaviour
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         Debug.Log("Level loaded! " + scene.name);
-        if (scene.name == "Initializers")
+        if (scene.name == GameConstants.Initializers)
         {
             StartCoroutine(DelayLoadMenu());
         }
-        else if (scene.name == "Menu")
+        else if (scene.name == GameConstants.MenuSceneName)
         {
             // Going back to the menu always ends any network session and clears the seats.
             if (LAN.IsServer || LAN.IsClientOnly)
@@ -82,7 +82,7 @@ public class TGameManager : MonoBehaviour
         }
         if (Initialized)
         {
-            if (scene.name == "GameRoom")
+            if (scene.name == GameConstants.GameSceneName)
             {
                 if (GameSettings.SelectedMode == GameMode.SinglePlayer)
                 {
@@ -103,7 +103,7 @@ public class TGameManager : MonoBehaviour
     IEnumerator DelayLoadMenu()
     {
         yield return new WaitForSeconds(1f);
-        SceneManager.LoadScene("Menu");
+        SceneManager.LoadScene(GameConstants.MenuSceneName);
     }
 
     public void InvokeAnalyticEvent(string name, string step, string action = "", long value = 0)
@@ -128,7 +128,7 @@ public class TGameManager : MonoBehaviour
             GameSettings.Green.Type = (PlayerType)Enum.Parse(typeof(PlayerType), selections[1], true);
             GameSettings.Blue.Type = (PlayerType)Enum.Parse(typeof(PlayerType), selections[2], true);
             GameSettings.Yellow.Type = (PlayerType)Enum.Parse(typeof(PlayerType), selections[3], true);
-            SceneManager.LoadScene("GameRoom");
+            SceneManager.LoadScene(GameConstants.GameSceneName);
         }
         else
         {

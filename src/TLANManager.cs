@@ -456,7 +456,7 @@ public class TLANManager : TBehaviour
 
     private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
-        if (scene.name == "Menu")
+        if (scene.name == GameConstants.MenuSceneName)
         {
             IsGameStarted = false;
         }
